@@ -74,6 +74,11 @@ public class AdvertisingManager : MonoBehaviour
 		
 		if(isVideoReady)
 		{
+			// Every handler hears of the advert, so the time rule can record it.
+			foreach(AdvertisingHandler advertisingHandler in advertisingHandlers)
+			{
+				advertisingHandler.AdDisplayed();
+			}
 			VungleAndroid.displayAdvert();
 		}
 		else if(noAdAvailableFound != null) 

@@ -148,6 +148,7 @@ public class LANROREX_MainMenu : LANROREX_BaseMenu
 		scrptGUINonos.evtBtnBackCliked += OnBtnBackFromNonos;
 		scrptGUINonos.evtBtnBillzCliked += OnBtnBillz;
 		scrptGUINonos.evtBtnConnectCliked += OnBtnLogin;
+		scrptGUINonos.evtNotEnoughBillz += OnNotEnoughMoney;
 
 		//	LOGIN SCREEN
 		scrptGUILogin.InitGUI(camCameraGui, true, 1, scrptRoot);

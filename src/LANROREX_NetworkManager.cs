@@ -95,7 +95,7 @@ public class LANROREX_NetworkManager : MonoBehaviour
 	
 	private static string JsonString(string _sValue)
 	{
-		return JsonMapper.ToJson(_sValue ?? string.Empty);
+		return new JsonData(_sValue ?? string.Empty).ToJson();
 	}
 	
 	public void Awake()
