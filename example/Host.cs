@@ -24,6 +24,8 @@ public static class Host
             scrptServer.Start();
             scrptServer.UseAsProxy();
             sWebUserId = scrptServer.AddUser("demo", "demo1234", "demo@example.com");
+            scrptServer.AddUser("rex", "rex12345", "rex@example.com");
+            scrptServer.AddUser("lassie", "lassie123", "lassie@example.com");
             scrptServer.AddRun("demo", 150, 900, 40);
             scrptServer.AddRun("rex", 420, 2600, 95);
             scrptServer.AddRun("lassie", 310, 1800, 70);
@@ -120,7 +122,8 @@ public static class Host
 
     static bool Named(GameObject _go, string _sName)
     {
-        return string.Equals(_go.name, _sName, StringComparison.OrdinalIgnoreCase) || string.Equals(_go.name, "Btn" + _sName, StringComparison.OrdinalIgnoreCase);
+        string sName = _go.name.Replace("(Clone)", "");
+        return string.Equals(sName, _sName, StringComparison.OrdinalIgnoreCase) || string.Equals(sName, "Btn" + _sName, StringComparison.OrdinalIgnoreCase);
     }
 
     /// <summary>Types into an active input field, or picks an item of an active popup list.</summary>
@@ -181,6 +184,11 @@ public static class Host
         Frame();
     }
 
+    static bool InScreen(Transform _trsf)
+    {
+        return _trsf != null && (_trsf.GetComponent<GUI_Base>() != null || InScreen(_trsf.parent));
+    }
+
     /// <summary>The scene, the game state and every active screen with its labels and buttons.</summary>
     public static string Show()
     {
@@ -201,6 +209,9 @@ public static class Host
             if (sButtons.Length > 0)
                 sb.AppendLine("  buttons: " + sButtons);
         }
+        foreach (UILabel scrptLabel in Active<UILabel>())
+            if (!InScreen(scrptLabel.transform) && !string.IsNullOrEmpty(scrptLabel.text))
+                sb.AppendLine(scrptLabel.name + ": " + scrptLabel.text);
         sb.Append(NewLog());
         return sb.ToString().TrimEnd();
     }

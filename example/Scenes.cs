@@ -126,7 +126,7 @@ public static class Scenes
         return scrpt;
     }
 
-    static BoxCollider Box(GameObject _go, Vector3 _vCenter, Vector3 _vSize)
+    public static BoxCollider Box(GameObject _go, Vector3 _vCenter, Vector3 _vSize)
     {
         BoxCollider scrptBox = _go.AddComponent<BoxCollider>();
         scrptBox.center = _vCenter;
@@ -220,7 +220,7 @@ public static class Scenes
         Box(goPlayerPrefab, new Vector3(0, 1, 0), new Vector3(1, 2, 1));
     }
 
-    static AI_Block Block(GameObject _go)
+    public static AI_Block Block(GameObject _go)
     {
         AI_Block scrptBlock = _go.AddComponent<AI_Block>();
         scrptBlock.fLength = 30;
@@ -393,7 +393,8 @@ public static class Scenes
             goBlock.transform.position = new Vector3(100, 0, i * 30);
             Block(goBlock);
             GameObject goStep = Child(goBlock, "Step" + tSteps[i]);
-            goStep.transform.localPosition = new Vector3(0, 0, 8);
+            // Jump and slide last 6 m at the start speed: their hint comes 6 m before the bar.
+            goStep.transform.localPosition = new Vector3(0, 0, tSteps[i] == eTutorialStep.Jump || tSteps[i] == eTutorialStep.Slide ? 14 : 8);
             goStep.AddComponent<AI_TutorialStep>().tutorialStep = tSteps[i];
             Box(goStep, new Vector3(0, 1, 0), new Vector3(6, 2, 1));
             int iHeight = tSteps[i] == eTutorialStep.Jump ? 0 : tSteps[i] == eTutorialStep.Slide ? 1 : 2;

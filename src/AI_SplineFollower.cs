@@ -277,6 +277,7 @@ public class AI_SplineFollower : MonoBehaviour {
 
 	void Follow() 
 	{
+		CheatDetection();
 		// Movement stops while the clock looks tampered with, while no spline is set, or while the
 		// game is paused by timeScale 0.
 		if(!bIsCheating && scrptCurSpline != null && Time.timeScale != 0)

@@ -19,9 +19,15 @@ public class GUI_AchievementWindow : MonoBehaviour
     /// </summary>
     int iShowId;
 
-    void Awake()
+    bool bShown;
+
+    /// <summary>
+    /// The screen's recursive activation shows the window too: it is hidden again until a popup is due.
+    /// </summary>
+    void LateUpdate()
     {
-        NGUITools.SetActive(goWindow, false);
+        if (!bShown && goWindow.activeSelf)
+            NGUITools.SetActive(goWindow, false);
     }
 
     public void ShowAnimatedAchivement(AdditionnalCollection.Achievement _achievement, float _fDelay)
@@ -32,6 +38,7 @@ public class GUI_AchievementWindow : MonoBehaviour
     public void StopTween()
     {
         ++iShowId;
+        bShown = false;
         NGUITools.SetActive(goWindow, false);
     }
 
@@ -45,6 +52,7 @@ public class GUI_AchievementWindow : MonoBehaviour
 
         lblName.text = _achievement.sName;
         lblDescription.text = _achievement.sDescription;
+        bShown = true;
         NGUITools.SetActive(goWindow, true);
 
         fEnd = Time.realtimeSinceStartup + fShowDuration;
@@ -53,6 +61,7 @@ public class GUI_AchievementWindow : MonoBehaviour
         if (_iId != iShowId)
             yield break;
 
+        bShown = false;
         NGUITools.SetActive(goWindow, false);
         if (evtTweenFinished != null)
             evtTweenFinished();

@@ -78,6 +78,7 @@ public class LANROREX_GameManager : IgnoreTimeScale
 			scrptAdvertisingManager.InitVungle();
 			
 			scrptInGameMenu				= scrptVariableStore.scrptInGameMenu;
+			scrptBlockPlacer			= scrptVariableStore.scrptBlockPlacer;
 
 			StateMethod = EnterPreLoading;
 			StateMethod();

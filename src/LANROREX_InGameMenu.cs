@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Collections.Generic;
 using LitJson;
 using UnityEngine;
@@ -114,6 +115,13 @@ public class LANROREX_InGameMenu : LANROREX_BaseMenu
 			if (scrptLoading.gameObject.activeInHierarchy)
 				scrptLoading.HideGUITweenToLeft();
 
+		// The game manager goes idle right after this call, so the run is chosen on the next frame.
+		StartCoroutine(DelayedBoostSelected());
+	}
+
+	private IEnumerator DelayedBoostSelected()
+	{
+		yield return null;
 		LANROREX_StaticFunctions.GetGameManager().BoostSelected();
 	}
 
