@@ -126,7 +126,7 @@ public static class Host
         return string.Equals(sName, _sName, StringComparison.OrdinalIgnoreCase) || string.Equals(sName, "Btn" + _sName, StringComparison.OrdinalIgnoreCase);
     }
 
-    /// <summary>Types into an active input field, or picks an item of an active popup list.</summary>
+    /// <summary>Types into an active input field, or picks an item of an active popup list (case aside).</summary>
     public static bool Type(string _sName, string _sText)
     {
         UIInput scrptInput = Active<UIInput>().FirstOrDefault(i => Named(i.gameObject, _sName));
@@ -136,9 +136,10 @@ public static class Host
             return true;
         }
         UIPopupList scrptPopUp = Active<UIPopupList>().FirstOrDefault(p => Named(p.gameObject, _sName));
-        if (scrptPopUp == null)
+        string sItem = scrptPopUp == null ? null : scrptPopUp.items.FirstOrDefault(i => string.Equals(i, _sText, StringComparison.OrdinalIgnoreCase));
+        if (sItem == null)
             return false;
-        scrptPopUp.selection = _sText;
+        scrptPopUp.selection = sItem;
         Frame();
         return true;
     }
@@ -205,6 +206,8 @@ public static class Host
                     sb.AppendLine("  " + scrptLabel.name + ": " + scrptLabel.text.Replace("\n", " | "));
             foreach (UIInput scrptInput in scrptScreen.GetComponentsInChildren<UIInput>())
                 sb.AppendLine("  [" + scrptInput.name + "] " + scrptInput.text);
+            foreach (UIPopupList scrptPopUp in scrptScreen.GetComponentsInChildren<UIPopupList>())
+                sb.AppendLine("  [" + scrptPopUp.name + "] " + scrptPopUp.selection + " (" + string.Join("|", scrptPopUp.items) + ")");
             string sButtons = string.Join(" ", scrptScreen.GetComponentsInChildren<UIButtonMessage>().Where(b => b.collider == null || b.collider.enabled).Select(b => b.name));
             if (sButtons.Length > 0)
                 sb.AppendLine("  buttons: " + sButtons);

@@ -62,7 +62,8 @@ public class GUI_Confirmation : GUI_Base
 
     void Update()
     {
-        if (!bBlockedButton && Input.GetKeyDown(KeyCode.Escape) && NGUITools.GetActive(goBtnLeft))
+        // The back key is the quit dialog's only way to cancel: it has no left button.
+        if (!bBlockedButton && Input.GetKeyDown(KeyCode.Escape) && (NGUITools.GetActive(goBtnLeft) || confirmationType == AdditionnalCollection.eConfirmationType.QuitGame))
             OnBtnLeftClicked();
     }
 }
