@@ -8,22 +8,22 @@ using Xunit;
 /// <summary>The in-game jobs, driven through the example host as a player would, in real time.</summary>
 public class LevelJobTests
 {
-    static T Find<T>() where T : Component => UnityEngine.Object.FindObjectOfType(typeof(T)) as T;
+    static T Find<T>() where T : Component => MenuJobTests.Find<T>();
     static bool Current<T>() where T : GUI_Base => LANROREX_StaticFunctions.scrptCurrentGui != null && LANROREX_StaticFunctions.scrptCurrentGui is T;
     static LANROREX_GameManager Game => Find<LANROREX_GameManager>();
     static AI_Player Player => Find<AI_Player>();
     static string HudLabel(string _sName) => Find<GUI_HUD>().GetComponentsInChildren<UILabel>().First(l => l.name == _sName).text;
     static T Field<T>(object _o, string _sName) => (T)_o.GetType().GetField(_sName, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(_o);
 
-    /// <summary>Starts the example, skips or signs in, and plays until the run is on (the quality level already measured).</summary>
-    static void Play(RuntimePlatform _platform = RuntimePlatform.Android, string _sUser = null, Action _fctBeforePlay = null)
+    /// <summary>Starts the example, skips or signs in a new account, and plays until the run is on (the quality level already measured).</summary>
+    static void Play(RuntimePlatform _platform = RuntimePlatform.Android, bool _bNewUser = false, Action _fctBeforePlay = null)
     {
         Host.Start(_platform);
         Assert.True(Host.WaitFor(() => Current<GUI_Login>() || Current<GUI_Home>()));
-        if (_sUser != null)
+        if (_bNewUser)
         {
-            Host.Type("inputLogin", _sUser);
-            Host.Type("inputPassword", "woof1234");
+            Host.Type("inputLogin", MenuJobTests.NewUser());
+            Host.Type("inputPassword", "bark1234");
             Host.Press("SignIn");
         }
         else if (_platform == RuntimePlatform.Android)
@@ -33,13 +33,6 @@ public class LevelJobTests
         _fctBeforePlay?.Invoke();
         Assert.True(Host.Press("Play"));
         Assert.True(Host.WaitFor(() => Game != null && Game.state == eGameState.Play && Player != null, 25), Host.Show() + string.Join("\n", StandIn.Errors));
-    }
-
-    static string NewUser()
-    {
-        string sName = "pup" + Guid.NewGuid().ToString("N").Substring(0, 8);
-        Host.scrptServer.AddUser(sName, "woof1234", sName + "@example.com");
-        return sName;
     }
 
     /// <summary>Puts pool elements of that prefab on the player's lane, _fAhead metres ahead, 1.5 m apart.</summary>
@@ -189,8 +182,8 @@ public class LevelJobTests
     {
         Host.Start(RuntimePlatform.Android);
         Assert.True(Host.WaitFor(() => Current<GUI_Login>()));
-        Host.Type("inputLogin", NewUser());
-        Host.Type("inputPassword", "woof1234");
+        Host.Type("inputLogin", MenuJobTests.NewUser());
+        Host.Type("inputPassword", "bark1234");
         Host.Press("SignIn");
         Assert.True(Host.WaitFor(() => Current<GUI_Home>()));
         PlayerPrefs.SetInt("iQuality", 4);
@@ -208,7 +201,7 @@ public class LevelJobTests
     [Fact]
     public void Losing_ShowsRanksAndAchievementsFromTheServer_AndSharesTheRun()
     {
-        Play(_sUser: NewUser(), _fctBeforePlay: () => PlayerPrefs.SetInt("bNeedTutorial", 0));
+        Play(_bNewUser: true, _fctBeforePlay: () => PlayerPrefs.SetInt("bNeedTutorial", 0));
         Lose();
         GUI_End scrptEnd = Find<GUI_End>();
         Assert.True(Host.WaitFor(() => scrptEnd.lblRankScore.text != "", 5));

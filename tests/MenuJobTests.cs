@@ -6,7 +6,7 @@ using Xunit;
 /// <summary>The menu jobs (issue #3), driven through the example host as a player would, in real time.</summary>
 public class MenuJobTests
 {
-    static T Find<T>() where T : Component => UnityEngine.Object.FindObjectOfType(typeof(T)) as T;
+    internal static T Find<T>() where T : Component => UnityEngine.Object.FindObjectOfType(typeof(T)) as T;
     static string Label<T>(string _sName) where T : GUI_Base => Find<T>().GetComponentsInChildren<UILabel>().First(l => l.name == _sName).text;
 
     /// <summary>The screen is up and done sliding in.</summary>
@@ -33,7 +33,7 @@ public class MenuJobTests
     }
 
     /// <summary>A fresh account (150 billz), its run if given; the server lives for the whole test process.</summary>
-    static string NewUser(int _iScore = -1, int _iDistance = 0, int _iBillz = 0)
+    internal static string NewUser(int _iScore = -1, int _iDistance = 0, int _iBillz = 0)
     {
         string sName = "dog" + Guid.NewGuid().ToString("N").Substring(0, 8);
         Host.scrptServer.AddUser(sName, "bark1234", sName + "@example.com");
