@@ -39,7 +39,7 @@ public class AI_Block : AI_GameElement
 		return tscrptSplines[iLane];
 	}
 
-	/// <summary>The neighbour lane for a left/right (or diagonal) gesture; else, or at an edge, _scrptCur.</summary>
+	/// <summary>The neighbour lane for a left/right gesture; else, or at an edge, _scrptCur.</summary>
 	public BezierSplineComponent SwitchSpline(BezierSplineComponent _scrptCur, AdditionnalCollection.eGesture _gesture)
 	{
 		int iLane = Array.IndexOf(tscrptSplines, _scrptCur);
@@ -50,13 +50,9 @@ public class AI_Block : AI_GameElement
 		switch (_gesture)
 		{
 		case AdditionnalCollection.eGesture.Left:
-		case AdditionnalCollection.eGesture.UpLeft:
-		case AdditionnalCollection.eGesture.DownLeft:
 			iDir = -1;
 			break;
 		case AdditionnalCollection.eGesture.Right:
-		case AdditionnalCollection.eGesture.UpRight:
-		case AdditionnalCollection.eGesture.DownRight:
 			iDir = 1;
 			break;
 		}

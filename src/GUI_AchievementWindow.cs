@@ -24,7 +24,7 @@ public class GUI_AchievementWindow : MonoBehaviour
     /// <summary>
     /// The screen's recursive activation shows the window too: it is hidden again until a popup is due.
     /// </summary>
-    void LateUpdate()
+    void OnEnable()
     {
         if (!bShown && goWindow.activeSelf)
             NGUITools.SetActive(goWindow, false);

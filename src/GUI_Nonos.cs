@@ -63,7 +63,7 @@ public class GUI_Nonos : GUI_Base
         else if (LANROREX_StaticFunctions.GetNetworkManager().GetIsLogged())
         {
             scrptCurBoost = boost;
-            ShopWait(true);
+            Wait(true);
             if (_bBuy)
                 LANROREX_StaticFunctions.GetNetworkManager().BuyBoost(gameObject, "OnBoostBought", boost);
             else
@@ -81,7 +81,7 @@ public class GUI_Nonos : GUI_Base
 
     void BoostResponse(JsonData _data, bool _bBought)
     {
-        ShopWait(false);
+        Wait(false);
         int iBillz;
         if (_data["status"].ToString() == "success")
         {
@@ -96,7 +96,6 @@ public class GUI_Nonos : GUI_Base
         }
         else
             lblError.text = GUI_Login.GetErrorMessage(_data, "NONOS_ERROR");
-        UpdateLabels();
     }
 
     void SetBought(AI_Boost _boost, bool _bBought)
@@ -116,14 +115,6 @@ public class GUI_Nonos : GUI_Base
         return null;
     }
 
-    /// <summary>
-    /// The main menu gives this screen no waiter, so waiting is skipped there.
-    /// </summary>
-    void ShopWait(bool _bWait)
-    {
-        if (scrptGUIWaiter != null)
-            Wait(_bWait);
-    }
     #endregion
 
     public void OnBtnBackClicked()

@@ -77,7 +77,7 @@ public class LANROREX_BlockPlacer : MonoBehaviour
 	private void Free(AI_GameElement _scrptElement)
 	{
 		if (_scrptElement.spawnedByPoolManager)
-			LANROREX_StaticFunctions.GetVariableStore().scrptPoolManager.FreeObject(_scrptElement);
+			scrptPoolManager.FreeObject(_scrptElement);
 		_scrptElement.gameObject.SetActiveRecursively(false);
 	}
 

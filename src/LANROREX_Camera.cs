@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// The level camera: counts the pooled groups during preloading, then stays at vOffset from its
+/// The level camera: holds still with the preloading field of view, then stays at vOffset from its
 /// target once ReInitCamera has snapped it there.
 /// </summary>
 public class LANROREX_Camera : MonoBehaviour
@@ -13,11 +13,6 @@ public class LANROREX_Camera : MonoBehaviour
 	private FState							StateMethod;
 
 	private Transform						trsfTarget;
-	private int								iNbGroups;
-	private int								iNbGroupsLoaded;
-	private float							fTimeBetweenGroups;
-	private float							fPreLoadingTimer;
-	private bool							bPreLoaded;
 	#endregion
 
 	#region Callbacks
@@ -47,31 +42,16 @@ public class LANROREX_Camera : MonoBehaviour
 
 	public void PreLoading(int _iNbGroups, float _fFov, float _fTimeBetweenGroups)
 	{
-		iNbGroups			= _iNbGroups;
-		fTimeBetweenGroups	= _fTimeBetweenGroups;
-
 		Camera cam = GetComponent<Camera>();
 		if (cam != null)
 			cam.fieldOfView = _fFov;
 
-		StateMethod = EnterPreLoading;
+		StateMethod = EnterIdle;
 	}
 
 	public void PreLoadingEnded()
 	{
-		bPreLoaded	= true;
-		StateMethod	= EnterIdle;
-	}
-
-	public bool GetIsPreLoaded()
-	{
-		return bPreLoaded;
-	}
-
-	/// <summary>Groups gone through so far during preloading.</summary>
-	public int GetNbGroupsLoaded()
-	{
-		return iNbGroupsLoaded;
+		StateMethod = EnterIdle;
 	}
 	#endregion
 
@@ -83,25 +63,6 @@ public class LANROREX_Camera : MonoBehaviour
 
 	void Idle()
 	{
-	}
-
-	void EnterPreLoading()
-	{
-		bPreLoaded			= false;
-		iNbGroupsLoaded		= 0;
-		fPreLoadingTimer	= 0;
-		StateMethod			= PreLoadingGroups;
-	}
-
-	/// <summary>One more group every fTimeBetweenGroups seconds, up to iNbGroups.</summary>
-	void PreLoadingGroups()
-	{
-		fPreLoadingTimer += Time.deltaTime;
-		while (iNbGroupsLoaded < iNbGroups && fPreLoadingTimer >= fTimeBetweenGroups)
-		{
-			fPreLoadingTimer -= fTimeBetweenGroups;
-			iNbGroupsLoaded++;
-		}
 	}
 
 	void EnterFollow()

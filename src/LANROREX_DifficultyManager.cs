@@ -11,13 +11,13 @@ public class LANROREX_DifficultyManager : MonoBehaviour
 	#endregion
 
 	#region Functions
-	/// <summary>Number of steps reached, at most tiDistanceSteps.Length - 1.</summary>
+	/// <summary>Number of steps reached; the caller keeps it within the malus store's difficulties.</summary>
 	public int GetDifficulty(int _iDistance)
 	{
 		int iSteps = 0;
 		while (iSteps < tiDistanceSteps.Length && _iDistance >= tiDistanceSteps[iSteps])
 			iSteps++;
-		return Mathf.Min(iSteps, tiDistanceSteps.Length - 1);
+		return iSteps;
 	}
 	#endregion
 }

@@ -135,7 +135,6 @@ public class LANROREX_InGameMenu : LANROREX_BaseMenu
 	public void GameStarted()
 	{
 		ShowHud();
-		scrptGUIHUD.UpdateBillzIcone();
 		scrptGUIHUD.CreateBoostIcons();
 
 		if (LANROREX_StaticFunctions.GetNetworkManager().GetIsLogged())

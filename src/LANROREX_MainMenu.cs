@@ -149,6 +149,7 @@ public class LANROREX_MainMenu : LANROREX_BaseMenu
 		scrptGUINonos.evtBtnBillzCliked += OnBtnBillz;
 		scrptGUINonos.evtBtnConnectCliked += OnBtnLogin;
 		scrptGUINonos.evtNotEnoughBillz += OnNotEnoughMoney;
+		scrptGUINonos.SetGUIWaiter(scrptGUIWaiter);
 
 		//	LOGIN SCREEN
 		scrptGUILogin.InitGUI(camCameraGui, true, 1, scrptRoot);

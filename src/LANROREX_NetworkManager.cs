@@ -95,7 +95,7 @@ public class LANROREX_NetworkManager : MonoBehaviour
 	
 	private static string JsonString(string _sValue)
 	{
-		return new JsonData(_sValue ?? string.Empty).ToJson();
+		return WebServiceExchange.Quote(_sValue);
 	}
 	
 	public void Awake()

@@ -39,7 +39,6 @@ public class LANROREX_Tutorial : MonoBehaviour
 		if (_scrptStep.tutorialStep == AdditionnalCollection.eTutorialStep.End)
 		{
 			bRunning = false;
-			SetHint("");
 			LANROREX_StaticFunctions.GetGameManager().TutorialEnded();
 		}
 		else

@@ -227,6 +227,29 @@ public class LevelJobTests
     }
 
     [Fact]
+    public void WithNoVideo_TheEndScreenComesAfterTheWait()
+    {
+        Play();
+        EncryptedPlayerPrefs.SetInt("number_of_call", 2);
+        VungleAndroid.SetVideoAvailableForTests(false);
+        try
+        {
+            PlaceAhead("MalusWall1", 8);
+            Assert.True(Host.WaitFor(() => Game.state == eGameState.EndGame, 5));
+            Assert.Null(Find<GUI_End>());
+            Assert.True(Host.WaitFor(() => Find<GUI_End>() != null, 12));
+        }
+        finally
+        {
+            VungleAndroid.SetVideoAvailableForTests(true);
+        }
+        Assert.DoesNotContain("Vungle: advert displayed", StandIn.Log);
+        Assert.Equal("0", EncryptedPlayerPrefs.GetString("time_of_the_last_ad", "0"));
+        // The game manager still listens for the advert it asked for: it hears one now, not a later test.
+        VungleAndroid.displayAdvert();
+    }
+
+    [Fact]
     public void Restart_GoesThroughTheBoostShop_ToANewRun()
     {
         Play();

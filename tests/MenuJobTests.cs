@@ -206,6 +206,48 @@ public class MenuJobTests
         Assert.Empty(StandIn.Errors);
     }
 
+    /// <summary>Only this test's own call makes the billing stand-in pay: the server checks the order, then it is consumed.</summary>
+    [Fact]
+    public void PaidPurchase_IsConfirmedByTheServer_ThenCreditsItsBillz()
+    {
+        Start();
+        SignIn(NewUser());
+        Go<GUI_Billz>("Billz");
+        GoogleIAB.SetPaidForTests(true);
+        try
+        {
+            Host.Press("BuyPack0");
+            WaitLabel<GUI_Billz>("lblError", "Purchase successful!");
+            Assert.True(Host.WaitFor(() => LANROREX_StaticFunctions.GetDataManager().GetNbBillz() == 650, 5));
+            Host.Press("RecoverBillz");
+            WaitLabel<GUI_Billz>("lblError", "No pending purchase to recover.");
+        }
+        finally
+        {
+            GoogleIAB.SetPaidForTests(false);
+        }
+        Assert.Empty(StandIn.Errors);
+    }
+
+    [Fact]
+    public void FailedFacebookLoginOrCancelledPost_GivesNoReward()
+    {
+        Start();
+        SignIn(NewUser());
+        FacebookAndroid.logout();   // a session kept from an earlier test would skip the login
+        FacebookAndroid.SetLoginFailsForTests(true);
+        Host.Press("Share");
+        FacebookAndroid.SetLoginFailsForTests(false);
+        FacebookAndroid.SetDialogCancelsForTests(true);
+        Host.Press("Share");
+        FacebookAndroid.SetDialogCancelsForTests(false);
+        Host.Wait(0.5f);
+        Assert.DoesNotContain(StandIn.Log, l => l.StartsWith("Facebook: stream.publish posted"));
+        Assert.Equal(150, LANROREX_StaticFunctions.GetDataManager().GetNbBillz());
+        Assert.True(On<GUI_Home>());
+        Assert.Empty(StandIn.Errors);
+    }
+
     [Fact]
     public void Job10_BoostShop()
     {

@@ -96,7 +96,7 @@ namespace Webservice
 		}
 
 		/// <summary>JSON string literal (LitJson 0.19's JsonMapper.ToJson refuses a bare string).</summary>
-		static string Quote(string _sValue)
+		public static string Quote(string _sValue)
 		{
 			return new JsonData(_sValue ?? string.Empty).ToJson();
 		}

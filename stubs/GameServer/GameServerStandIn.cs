@@ -14,7 +14,7 @@ public class GameServerStandIn
 {
     class Account
     {
-        public string sId, sName, sPassword, sEmail;
+        public string sId, sName, sPassword;
         public int iBillz = 150, iNonos, iBestScore, iBestDistance, iBestBillz;
         public bool bShared;
         public List<string> lAchievements = new List<string>(), lBoosts = new List<string>();
@@ -38,15 +38,14 @@ public class GameServerStandIn
     public Uri ProxyUri { get; private set; }
 
     #region Host API
-    /// <summary>Listens on an ephemeral 127.0.0.1 port and returns it.</summary>
-    public int Start()
+    /// <summary>Listens on an ephemeral 127.0.0.1 port.</summary>
+    public void Start()
     {
         listener = new TcpListener(IPAddress.Loopback, 0);
         listener.Start();
         int iPort = ((IPEndPoint)listener.LocalEndpoint).Port;
         ProxyUri = new Uri("http://127.0.0.1:" + iPort + "/");
         Task.Run(Accept);
-        return iPort;
     }
 
     public void UseAsProxy()
@@ -67,7 +66,7 @@ public class GameServerStandIn
             string sError = Validate(_sName, _sEmail, _sPassword, _sPassword);
             if (sError != null)
                 throw new ArgumentException(sError);
-            return Create(_sName, _sPassword, _sEmail).sId;
+            return Create(_sName, _sPassword).sId;
         }
     }
 
@@ -156,7 +155,7 @@ public class GameServerStandIn
                     string sError = Validate(Str(data, "name"), Str(data, "email"), Str(data, "password"), Str(data, "password_confirmation"));
                     if (sError != null)
                         return Error("ValidationError", sError);
-                    answer["id"] = Create(Str(data, "name"), Str(data, "password"), Str(data, "email")).sId;
+                    answer["id"] = Create(Str(data, "name"), Str(data, "password")).sId;
                     break;
                 case "GetBillz":
                 case "HasAlreadyShare":
@@ -278,9 +277,9 @@ public class GameServerStandIn
         return null;
     }
 
-    Account Create(string _sName, string _sPassword, string _sEmail)
+    Account Create(string _sName, string _sPassword)
     {
-        Account account = new Account { sId = (lAccounts.Count + 1).ToString(), sName = _sName, sPassword = _sPassword, sEmail = _sEmail };
+        Account account = new Account { sId = (lAccounts.Count + 1).ToString(), sName = _sName, sPassword = _sPassword };
         lAccounts.Add(account);
         return account;
     }

@@ -142,15 +142,12 @@ public class IgnoreTimeScale : MonoBehaviour
 {
     float fLastTime;
     bool bTimed;
-    float fDelta;
-
-    public float realTimeDelta { get { return fDelta; } }
 
     /// <summary>Real seconds since the previous call (0 on the first call, never negative).</summary>
     protected float UpdateRealTimeDelta()
     {
         float fNow = Time.realtimeSinceStartup;
-        fDelta = bTimed ? Mathf.Max(0f, fNow - fLastTime) : 0f;
+        float fDelta = bTimed ? Mathf.Max(0f, fNow - fLastTime) : 0f;
         fLastTime = fNow;
         bTimed = true;
         return fDelta;

@@ -92,18 +92,11 @@ public class BaseSpline
 
 public static class Ease
 {
-    public enum Easing { Linear, EaseInQuad, EaseOutQuad, EaseInOutQuad }
+    public enum Easing { Linear }
 
-    /// <summary>start + (end - start) * f(t); t is not clamped, so Linear extrapolates.</summary>
+    /// <summary>start + (end - start) * t; t is not clamped, so Linear extrapolates.</summary>
     public static float EaseByType(Easing type, float start, float end, float t)
     {
-        float f = t;
-        switch (type)
-        {
-            case Easing.EaseInQuad: f = t * t; break;
-            case Easing.EaseOutQuad: f = t * (2f - t); break;
-            case Easing.EaseInOutQuad: f = t < 0.5f ? 2f * t * t : -1f + (4f - 2f * t) * t; break;
-        }
-        return start + (end - start) * f;
+        return start + (end - start) * t;
     }
 }

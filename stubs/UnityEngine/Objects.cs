@@ -22,15 +22,13 @@ public class Object
     public static bool operator !=(Object a, Object b) => !(a == b);
     public static implicit operator bool(Object o) => !Dead(o);
 
-    public static Object Instantiate(Object o) => StandIn.Clone(o, null, null);
-    public static Object Instantiate(Object o, Vector3 pos, Quaternion rot) => StandIn.Clone(o, pos, rot);
+    public static Object Instantiate(Object o) => StandIn.Clone(o);
     // Takes effect at the end of the frame.
     public static void Destroy(Object o) { if (o) StandIn.doomed.Add(o); }
     public static void DontDestroyOnLoad(Object o) { GameObject go = o as GameObject ?? (o as Component)?.gameObject; if (go) go.transform.root.gameObject.keep = true; }
     public static Object FindObjectOfType(Type t) { foreach (var o in StandIn.Find(t)) return o; return null; }
     public static Object[] FindObjectsOfType(Type t) => new List<Object>(StandIn.Find(t)).ToArray();
     public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
-    public static T[] FindObjectsOfType<T>() where T : Object => Array.ConvertAll(FindObjectsOfType(typeof(T)), o => (T)o);
 }
 
 public sealed class GameObject : Object
@@ -38,19 +36,14 @@ public sealed class GameObject : Object
     internal readonly List<Component> comps = new();
     internal bool self = true, keep, asset;
     public string tag = "Untagged";
-    public int layer;
 
-    public GameObject() : this("New Game Object") { }
     public GameObject(string name) { this.name = name; comps.Add(new Transform { go = this }); StandIn.objects.Add(this); }
 
     public Transform transform => (Transform)comps[0];
     public Collider collider => GetComponent<Collider>();
     public Camera camera => GetComponent<Camera>();
-    public AudioSource audio => GetComponent<AudioSource>();
     public bool activeSelf => self;
     public bool activeInHierarchy => self && (transform.parent is null || transform.parent.gameObject.activeInHierarchy);
-    public bool active { get => activeInHierarchy; set => SetActive(value); }
-    public void SetActive(bool b) { if (self != b) { self = b; StandIn.Activated(this); } }
     public void SetActiveRecursively(bool b) { foreach (var g in StandIn.Subtree(this)) g.self = b; StandIn.Activated(this); }
 
     // Awake + OnEnable at once on an active scene object (deferred inside StandIn.Build).
@@ -59,7 +52,6 @@ public sealed class GameObject : Object
     public Component GetComponent(Type t) => comps.Find(t.IsInstanceOfType);
     public T GetComponent<T>() where T : Component => (T)GetComponent(typeof(T));
     public T[] GetComponents<T>() where T : Component => comps.FindAll(c => c is T).ConvertAll(c => (T)c).ToArray();
-    public T GetComponentInChildren<T>() where T : Component { T[] t = GetComponentsInChildren<T>(); return t.Length > 0 ? t[0] : null; }
     // Self included; without includeInactive nothing at or under an inactive object.
     public T[] GetComponentsInChildren<T>(bool includeInactive = false) where T : Component { var l = new List<T>(); Collect(transform, includeInactive, l); return l.ToArray(); }
     static void Collect<T>(Transform t, bool all, List<T> l) where T : Component
@@ -69,13 +61,10 @@ public sealed class GameObject : Object
         foreach (var k in t.kids) Collect(k, all, l);
     }
 
-    public void SendMessage(string m) => StandIn.SendMessage(this, m, StandIn.None, SendMessageOptions.RequireReceiver);
     public void SendMessage(string m, object v) => StandIn.SendMessage(this, m, v, SendMessageOptions.RequireReceiver);
     public void SendMessage(string m, object v, SendMessageOptions o) => StandIn.SendMessage(this, m, v, o);
 
-    public static GameObject Find(string name) { foreach (var g in StandIn.Scene()) if (g.name == name) return g; return null; }
     public static GameObject FindGameObjectWithTag(string tag) { foreach (var g in StandIn.Scene()) if (g.tag == tag) return g; return null; }
-    public static GameObject[] FindGameObjectsWithTag(string tag) => new List<GameObject>(StandIn.Scene()).FindAll(g => g.tag == tag).ToArray();
 }
 
 public class Component : Object
@@ -84,15 +73,10 @@ public class Component : Object
     public GameObject gameObject => go;
     public Transform transform => go.transform;
     public override string name { get => go.name; set => go.name = value; }
-    public string tag { get => go.tag; set => go.tag = value; }
     public Collider collider => go.collider;
-    public Camera camera => go.camera;
     public T GetComponent<T>() where T : Component => go.GetComponent<T>();
     public T[] GetComponents<T>() where T : Component => go.GetComponents<T>();
     public T[] GetComponentsInChildren<T>(bool includeInactive = false) where T : Component => go.GetComponentsInChildren<T>(includeInactive);
-    public void SendMessage(string m) => go.SendMessage(m);
-    public void SendMessage(string m, object v) => go.SendMessage(m, v);
-    public void SendMessage(string m, object v, SendMessageOptions o) => go.SendMessage(m, v, o);
 }
 
 public class Behaviour : Component
@@ -106,12 +90,11 @@ public class MonoBehaviour : Behaviour
 {
     // Calls the 0-parameter method after delay seconds of scaled time.
     public void Invoke(string methodName, float delay) => StandIn.invokes.Add(new StandIn.Call { b = this, m = methodName, at = Time.now + delay, frame = Time.frameCount });
-    public void CancelInvoke() => StandIn.invokes.RemoveAll(c => ReferenceEquals(c.b, this));
     public Coroutine StartCoroutine(IEnumerator routine) => StandIn.StartRoutine(this, routine);
     public void StopAllCoroutines() => StandIn.StopRoutines(this);
 }
 
-public class Transform : Component, IEnumerable
+public class Transform : Component
 {
     Transform par;
     internal readonly List<Transform> kids = new();
@@ -135,8 +118,6 @@ public class Transform : Component, IEnumerable
     public Transform root => par is null ? this : par.root;
     public int childCount => kids.Count;
     public Transform GetChild(int i) => kids[i];
-    public IEnumerator GetEnumerator() => kids.ToArray().GetEnumerator();
-    public Transform Find(string name) => kids.Find(k => k.name == name);
 
     public Vector3 position
     {
@@ -149,17 +130,12 @@ public class Transform : Component, IEnumerable
         set => localRotation = par is null ? value : Quaternion.Inverse(par.rotation) * value;
     }
     public Vector3 lossyScale => par is null ? localScale : Vector3.Scale(par.lossyScale, localScale);
-    public Vector3 forward => rotation * Vector3.forward;
-    public Vector3 right => rotation * Vector3.right;
-    public Vector3 up => rotation * Vector3.up;
     public Vector3 TransformPoint(Vector3 p) { Vector3 v = localPosition + localRotation * Vector3.Scale(localScale, p); return par is null ? v : par.TransformPoint(v); }
     public Vector3 InverseTransformPoint(Vector3 p)
     {
         Vector3 v = Quaternion.Inverse(localRotation) * ((par is null ? p : par.InverseTransformPoint(p)) - localPosition), s = localScale;
         return new Vector3(s.x == 0 ? 0 : v.x / s.x, s.y == 0 ? 0 : v.y / s.y, s.z == 0 ? 0 : v.z / s.z);
     }
-    // World space.
-    public void Translate(Vector3 v) => position += v;
 }
 
 // Axis-aligned box at transform.position + center, size × lossyScale.
@@ -167,7 +143,7 @@ public class Collider : Component { public bool enabled = true, isTrigger; publi
 
 public class BoxCollider : Collider { }
 
-public class Camera : Behaviour { public float far = 1000f, near = 0.3f, fieldOfView = 60f; public float[] layerCullDistances = new float[32]; }
+public class Camera : Behaviour { public float far = 1000f, fieldOfView = 60f; public float[] layerCullDistances = new float[32]; }
 
 public class GUIText : Behaviour { public string text = ""; }
 
@@ -203,4 +179,3 @@ public sealed class Coroutine : YieldInstruction { internal MonoBehaviour b; int
 
 public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
-[AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }

@@ -43,7 +43,7 @@ public static class StandIn
         Input.now = Input.nextTouches = new Touch[0];
         Time.now = 0; Time.frameCount = 0; Time.timeScale = 1f;
         Time.deltaTime = Time.smoothDeltaTime = Time.unscaledDeltaTime = Time.realtimeSinceStartup = 0f;
-        Application.platform = RuntimePlatform.Android; Application.loadedLevelName = ""; Application.loadedLevel = 0;
+        Application.platform = RuntimePlatform.Android; Application.loadedLevelName = "";
         Application.targetFrameRate = -1;
         Screen.width = 1024; Screen.height = 768;
         AudioListener.volume = 1f;
@@ -171,7 +171,7 @@ public static class StandIn
         if (i < 0) { Debug.LogError("Level '" + name + "' couldn't be loaded"); return; }
         foreach (var g in objects.ToArray()) if (!g.destroyed && g.transform.parent is null && !g.keep && !g.asset) DestroyNow(g);
         objects.RemoveAll(g => g.destroyed);
-        Application.loadedLevelName = name; Application.loadedLevel = i;
+        Application.loadedLevelName = name;
         try { Build(sceneBuilders[i]); } catch (Exception x) { Report(x); }
         foreach (var b in LiveBehaviours()) Send(b, "OnLevelWasLoaded", i);
     }
@@ -276,14 +276,12 @@ public static class StandIn
     }
 
     // Clones o's whole GameObject hierarchy, re-pointing references into it, then wakes it.
-    internal static Object Clone(Object o, Vector3? pos, Quaternion? rot)
+    internal static Object Clone(Object o)
     {
         GameObject src = o as GameObject ?? (o as Component)?.gameObject;
         if (!src) return null;
         var map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
         GameObject root = Copy(src.transform, null, map).gameObject; root.name += "(Clone)";
-        if (pos.HasValue) root.transform.localPosition = pos.Value;
-        if (rot.HasValue) root.transform.localRotation = rot.Value;
         foreach (var kv in map)
             if (kv.Key is Component s && !(s is Transform))
             {
@@ -295,7 +293,7 @@ public static class StandIn
     }
     static Transform Copy(Transform s, Transform p, Dictionary<Object, Object> map)
     {
-        GameObject sg = s.gameObject, g = new GameObject(sg.name) { tag = sg.tag, layer = sg.layer, self = sg.self };
+        GameObject sg = s.gameObject, g = new GameObject(sg.name) { tag = sg.tag, self = sg.self };
         Transform t = g.transform; t.SetParent(p);
         t.localPosition = s.localPosition; t.localRotation = s.localRotation; t.localScale = s.localScale;
         map[sg] = g; map[s] = t;
@@ -303,12 +301,12 @@ public static class StandIn
         foreach (var k in s.kids) Copy(k, t, map);
         return t;
     }
-    // Public and [SerializeField] instance fields; not delegates, readonly or [NonSerialized] ones.
+    // Public instance fields; not delegates, readonly or [NonSerialized] ones.
     static void CopyFields(object s, object d, Dictionary<Object, Object> map)
     {
         for (Type t = s.GetType(); t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
             foreach (var f in t.GetFields(All))
-                if ((f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && !f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute), false) && !typeof(Delegate).IsAssignableFrom(f.FieldType))
+                if (f.IsPublic && !f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute), false) && !typeof(Delegate).IsAssignableFrom(f.FieldType))
                     f.SetValue(d, Remap(f.GetValue(s), map));
     }
     // Objects inside the clone re-pointed; arrays and List<T> copied into new ones.

@@ -17,7 +17,7 @@ public static class Time
     public static int frameCount { get; internal set; }
 }
 
-public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+public enum TouchPhase { Began, Moved }
 
 public struct Touch
 {
@@ -30,9 +30,7 @@ public struct Touch
 
 public enum KeyCode
 {
-    None = 0, Backspace = 8, Return = 13, Escape = 27, Space = 32,
-    A = 97, D = 100, S = 115, W = 119,
-    UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276
+    Escape = 27
 }
 
 public static class Input
@@ -41,7 +39,6 @@ public static class Input
     internal static readonly Dictionary<string, float> axes = new();
     internal static Touch[] now = new Touch[0], nextTouches = new Touch[0];
     public static bool GetKeyDown(KeyCode k) => keys.Contains(k);
-    public static bool GetKey(KeyCode k) => keys.Contains(k);
     public static float GetAxis(string axis) => axes.TryGetValue(axis, out float v) ? v : 0f;
     public static Touch[] touches => (Touch[])now.Clone();
     public static int touchCount => now.Length;
@@ -52,20 +49,15 @@ public static class PlayerPrefs
     internal static readonly Dictionary<string, object> d = new();
     static T Get<T>(string k, T def) => d.TryGetValue(k, out object v) && v is T t ? t : def;
     public static int GetInt(string k, int def = 0) => Get(k, def);
-    public static float GetFloat(string k, float def = 0f) => Get(k, def);
     public static string GetString(string k, string def = "") => Get(k, def);
     public static void SetInt(string k, int v) => d[k] = v;
-    public static void SetFloat(string k, float v) => d[k] = v;
     public static void SetString(string k, string v) => d[k] = v;
-    public static bool HasKey(string k) => d.ContainsKey(k);
     public static void DeleteKey(string k) => d.Remove(k);
-    public static void DeleteAll() => d.Clear();
-    public static void Save() { }
 }
 
 public enum RuntimePlatform
 {
-    OSXEditor, OSXPlayer, WindowsPlayer, OSXWebPlayer, OSXDashboardPlayer, WindowsWebPlayer, WindowsEditor,
+    OSXEditor, OSXPlayer, WindowsPlayer, OSXWebPlayer, WindowsWebPlayer, WindowsEditor,
     IPhonePlayer, Android, LinuxPlayer
 }
 
@@ -74,7 +66,6 @@ public static class Application
     public static RuntimePlatform platform { get; internal set; } = RuntimePlatform.Android;
     public static int targetFrameRate { get; set; } = -1;
     public static string loadedLevelName { get; internal set; } = "";
-    public static int loadedLevel { get; internal set; }
     public static void OpenURL(string url) => StandIn.Log.Add("OpenURL: " + url);
     public static void ExternalCall(string function, params object[] args)
     {
@@ -105,7 +96,6 @@ public static class RenderSettings
 public static class Debug
 {
     static void Out(string s) { StandIn.Log.Add(s); Console.WriteLine(s); }
-    public static void Log(object m) { Out("Log: " + m); }
     public static void LogWarning(object m) { Out("Warning: " + m); }
     public static void LogError(object m) { Out("Error: " + m); }
 }

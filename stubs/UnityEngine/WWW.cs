@@ -16,8 +16,6 @@ namespace UnityEngine
         readonly CancellationTokenSource cancel = new CancellationTokenSource();
         readonly Task<string> task;
 
-        public WWW(string url) : this(url, null, null) { }
-        public WWW(string url, byte[] postData) : this(url, postData, null) { }
         public WWW(string url, byte[] postData, Dictionary<string, string> headers)
         {
             HttpRequestMessage request = new HttpRequestMessage(postData == null ? HttpMethod.Get : HttpMethod.Post, url);
