@@ -30,7 +30,8 @@ public static class Program
             qLines.CompleteAdding();
         }) { IsBackground = true }.Start();
 
-        while (!qLines.IsCompleted)
+        // The game's Application.Quit() ends the program as the typed "quit" does.
+        while (!qLines.IsCompleted && !StandIn.Log.Contains("Quit"))
         {
             string sCommand;
             if (!qLines.TryTake(out sCommand))
