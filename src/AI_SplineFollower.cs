@@ -326,9 +326,9 @@ public class AI_SplineFollower : MonoBehaviour {
 			// Rotation eases toward the direction of travel at a rate of 7 per second of delta
 			// time instead of snapping to it.
 			transform.rotation = Quaternion.Lerp(transform.rotation, Quaternion.LookRotation(tmpDiffNext, vUp), tmpDeltaTime * 7.0f);
-			// The iterator was last set to the look-ahead offset unless that was past the end, so
-			// the position comes from that point.
-			transform.position = splineIterator.GetPosition();
+			// The position is the point at the current offset, taken before the look-ahead moved
+			// the iterator.
+			transform.position = tmpNextPos;
 
 			// Save le longueur du spline
 			fPrevSplineLength = tmpSplineLength;

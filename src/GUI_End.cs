@@ -48,8 +48,8 @@ public class GUI_End : GUI_Base
     LANROREX_ShareManager scrptShare;
 
     /// <summary>
-    /// Managers are fetched on every show, and the achievement-window handler is added each time
-    /// too, so it is only removed again by the restart button.
+    /// Managers are fetched on every show; the achievement-window handler is removed before it is
+    /// added, so a screen shown again listens once.
     /// </summary>
     protected override void GuiShown()
     {
@@ -58,6 +58,7 @@ public class GUI_End : GUI_Base
         scrptDataManager = LANROREX_StaticFunctions.GetDataManager();
         scrptShare       = LANROREX_StaticFunctions.GetShareManager();
 
+        scrptAchivementWindow.evtTweenFinished -= OnAchiementShown;
         scrptAchivementWindow.evtTweenFinished += OnAchiementShown;
     }
 

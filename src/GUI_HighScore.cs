@@ -104,6 +104,8 @@ public class GUI_HighScore : GUI_Base
             Color colorPlayer = new Color(122f / 255f, 166f / 255f, 61f / 255f);
             
             ClearScrollView();
+            sCurRank = string.Empty;
+            sCurValue = string.Empty;
                         
             Dictionary<string, AdditionnalCollection.HighScore> dPlayerHighScore = new Dictionary<string, AdditionnalCollection.HighScore>();
                         

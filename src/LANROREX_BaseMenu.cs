@@ -31,9 +31,13 @@ public class LANROREX_BaseMenu : IgnoreTimeScale
 		//Si le root n'existe pas, on le crée
 		if(GameObject.FindGameObjectWithTag("GUIRoot") == null)
 		{
-			// The root is only created when none has the GUIRoot tag; otherwise the prefab
-			// reference is kept, even though its camera is looked up by tag.
+			// The root is only created when none has the GUIRoot tag; otherwise the existing one
+			// is used, as its camera is looked up by tag.
 			goRoot = Instantiate(goRoot) as GameObject;
+		}
+		else
+		{
+			goRoot = GameObject.FindGameObjectWithTag("GUIRoot");
 		}
 		
 		// The GUI root is kept across scene loads so menus share one camera and root.

@@ -300,8 +300,8 @@ public class LANROREX_Benchmark : MonoBehaviour
 					}
 					else
 					{
-						// The level that failed is dropped back by one, though its distance was
-						// already applied before the final call.
+						// The level that failed is dropped back by one; EndBenchmark applies its
+						// distance.
 						iQuality--;
 						EndBenchmark();
 					}
@@ -317,8 +317,8 @@ public class LANROREX_Benchmark : MonoBehaviour
 		//Appel du delegé
 		fctDelegate(true);
 		
-		// Always ends at 135, whatever level was found.
-		SetCullingDistance(135);
+		// Ends at the distance of the level kept, which a failed level's step went past.
+		IncreaseQuality(iQuality, true);
 		//Destroy object benchmark
 		Destroy(gameObject.GetComponent<LANROREX_Benchmark>());
 	}

@@ -461,7 +461,7 @@ public class LANROREX_GameManager : IgnoreTimeScale
 		
 		void ShowAdvert()
 		{
-			// Unsubscribed in the handler, so each ad shows the end menu once.
+			// Unsubscribed when the end menu shows, after a view or no advert, so each ad shows it once.
 			VungleAndroidManager.onVungleViewEvent += AdDisplayedAndroid;
 			
 			scrptAdvertisingManager.DisplayAd();
@@ -469,6 +469,8 @@ public class LANROREX_GameManager : IgnoreTimeScale
 		
 		void ShowEndGUI()
 		{
+			VungleAndroidManager.onVungleViewEvent -= AdDisplayedAndroid;
+			
 			// WaitForSeconds uses scaled time. The blocks are cleaned 2 s after the end menu
 			// appears, unless BoostSelected stops the coroutine first.
 			StartCoroutine( DelayedCleanBlockPlacer() );

@@ -10,7 +10,7 @@ public class LANROREX_InputManager : MonoBehaviour
 {
 	/// <summary>
 	/// Current state as a delegate; Update calls whichever method it points to, and Enter methods
-	/// swap it and run the new state in the same frame.
+	/// swap it and, but for EnterGesture, run the new state in the same frame.
 	/// </summary>
 	private delegate void FState();
 	private FState StateMethod;
@@ -116,8 +116,8 @@ public class LANROREX_InputManager : MonoBehaviour
 	//
 	private void EnterGesture()				
 	{
+		// Gesture runs from the next frame, so the gesture just recognised stays readable this one.
 		StateMethod = Gesture;
-		StateMethod();
 	}
 	
 	// si plus rien en input

@@ -410,7 +410,7 @@ public class LANROREX_MainMenu : LANROREX_BaseMenu
 	{
 		scrptGUIHome.HideGUITweenToLeft();
 		// The Nonos screen remembers which home page opened it, so Back returns to the right one.
-		scrptGUINonos.ShowGUITween(scrptGUIHome2);
+		scrptGUINonos.ShowGUITween(scrptGUIHome);
 		scrptGUINonos.scrptMainPrevious = scrptGUIHome;
 		scrptGUICurrentGUI = scrptGUINonos;
 	}

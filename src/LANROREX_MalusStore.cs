@@ -38,9 +38,11 @@ public class LANROREX_MalusStore : MonoBehaviour
 		int iFlattenIndex = 0;
 		for(int iDifficutly=0; iDifficutly < iNbDifficulty ;iDifficutly++)
 		{
-			iNbBonusA = Mathf.FloorToInt(fDifficulty[iDifficutly].element[0] * iNbMalusPerDifficulty);
-			iNbBonusB = Mathf.FloorToInt(fDifficulty[iDifficutly].element[1] * iNbMalusPerDifficulty);
-			iNbBonusC = Mathf.FloorToInt(fDifficulty[iDifficutly].element[2] * iNbMalusPerDifficulty);
+			// Counts are rounded at the running totals of the fractions, so fractions that sum to
+			// one fill every slot of the malus array.
+			iNbBonusA = Mathf.RoundToInt(fDifficulty[iDifficutly].element[0] * iNbMalusPerDifficulty);
+			iNbBonusB = Mathf.RoundToInt((fDifficulty[iDifficutly].element[0] + fDifficulty[iDifficutly].element[1]) * iNbMalusPerDifficulty) - iNbBonusA;
+			iNbBonusC = Mathf.RoundToInt((fDifficulty[iDifficutly].element[0] + fDifficulty[iDifficutly].element[1] + fDifficulty[iDifficutly].element[2]) * iNbMalusPerDifficulty) - iNbBonusA - iNbBonusB;
 		
 			for(int i=0; i<iNbCombinationPerDifficulty ; i++)
 			{

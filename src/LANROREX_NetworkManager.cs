@@ -128,14 +128,14 @@ public class LANROREX_NetworkManager : MonoBehaviour
 
 		if(Application.platform != RuntimePlatform.OSXWebPlayer && Application.platform != RuntimePlatform.WindowsWebPlayer || LANROREX_StaticFunctions.GetIsStandAloneVersion())
 		{
-			scrptWebService.init( "http://game-server.example" + sPort + "/webservice" , "YOUR_WEBSERVICE_KEY");		
+			scrptWebService.init( "https://game-server.example" + sPort + "/webservice" , "YOUR_WEBSERVICE_KEY");		
 		}
 	}
 	
 	public void ReInitNetwork()
 	{
 		bIsInit = true;	
-		scrptWebService.init( "http://game-server.example" + sPort + "/webservice" , "YOUR_WEBSERVICE_KEY");
+		scrptWebService.init( "https://game-server.example" + sPort + "/webservice" , "YOUR_WEBSERVICE_KEY");
 		
 		
 	}
@@ -153,7 +153,7 @@ public class LANROREX_NetworkManager : MonoBehaviour
         JsonData info = JsonMapper.ToObject( param );
 		
 		
-		scrptWebService.init( "http://game-server.example" + info["p"].ToString() + "/webservice" , "YOUR_WEBSERVICE_KEY");		
+		scrptWebService.init( "https://game-server.example" + info["p"].ToString() + "/webservice" , "YOUR_WEBSERVICE_KEY");		
 
 		sPort = info["p"].ToString();
 		
@@ -162,7 +162,7 @@ public class LANROREX_NetworkManager : MonoBehaviour
 	
 	public void jsSignIn(string _sId , string _sPort)
 	{
-		scrptWebService.init( "http://game-server.example" + _sPort + "/webservice" , "YOUR_WEBSERVICE_KEY");
+		scrptWebService.init( "https://game-server.example" + _sPort + "/webservice" , "YOUR_WEBSERVICE_KEY");
 		sPort = _sPort;
 		scrptWebService.altSignIn( _sId, this, "PlayerLoggedIn" );
 	}
@@ -304,7 +304,8 @@ public class LANROREX_NetworkManager : MonoBehaviour
 	
 	public void BoostBought(JsonData data)
 	{
-		goObjectCallGeneric.SendMessage(sCallBackNameGeneric, data, SendMessageOptions.DontRequireReceiver);
+		if(goObjectCallGeneric != null)
+			goObjectCallGeneric.SendMessage(sCallBackNameGeneric, data, SendMessageOptions.DontRequireReceiver);
 	}
 	
 	public void PayBackBoost(GameObject _objCallback, string _sCallbackName, AI_Boost _scrptBoost)
@@ -317,7 +318,8 @@ public class LANROREX_NetworkManager : MonoBehaviour
 	
 	public void BoostPayBackResponse(JsonData data)
 	{
-		goObjectCallGeneric.SendMessage(sCallBackNameGeneric, data, SendMessageOptions.DontRequireReceiver);
+		if(goObjectCallGeneric != null)
+			goObjectCallGeneric.SendMessage(sCallBackNameGeneric, data, SendMessageOptions.DontRequireReceiver);
 	}
 	
 	public void GetPacksPrices(GameObject _objCallback, string _sCallbackName)
@@ -336,11 +338,13 @@ public class LANROREX_NetworkManager : MonoBehaviour
 		{
 			LANROREX_StaticFunctions.GetDataManager().SetIAPItems(data["data"]["pack"]);
 			
-			goObjectCallGeneric.SendMessage(sCallBackNameGeneric, false, SendMessageOptions.DontRequireReceiver);
+			if(goObjectCallGeneric != null)
+				goObjectCallGeneric.SendMessage(sCallBackNameGeneric, false, SendMessageOptions.DontRequireReceiver);
 		}
 		else
 		{
-			goObjectCallGeneric.SendMessage(sCallBackNameGeneric, true, SendMessageOptions.DontRequireReceiver);
+			if(goObjectCallGeneric != null)
+				goObjectCallGeneric.SendMessage(sCallBackNameGeneric, true, SendMessageOptions.DontRequireReceiver);
 		}
 	}
 	
@@ -495,7 +499,8 @@ public class LANROREX_NetworkManager : MonoBehaviour
 	
 	public void HighScoreReceived(JsonData data)
 	{
-		goObjectCallGeneric.SendMessage(sCallBackNameGeneric, data, SendMessageOptions.DontRequireReceiver);
+		if(goObjectCallGeneric != null)
+			goObjectCallGeneric.SendMessage(sCallBackNameGeneric, data, SendMessageOptions.DontRequireReceiver);
 	}
 	#endregion
 }

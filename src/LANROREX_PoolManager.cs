@@ -112,6 +112,11 @@ public class LANROREX_PoolManager : MonoBehaviour
 	
 	public AI_GameElement GetObject(int _iType)
 	{
+		if(lAllListsAvailableObjects[_iType].Count == 0)
+		{
+			FillAvailableList(lAllListsAvailableObjects[_iType], Mathf.Clamp(tiNbObjectInPool[_iType]/4, 1, tiNbObjectInPool[_iType]), tObjects[_iType], _iType, true);
+		}
+		
 		AI_GameElement goObj = lAllListsAvailableObjects[_iType][0];
 		lAllListsAvailableObjects[_iType].Remove(goObj);
 		lAllListsUnAvailableObjects[_iType].Add(goObj);

@@ -208,8 +208,16 @@ public class LevelJobTests
         Assert.Contains(Language.Get("RESULTS_DISTANCEUNIT"), scrptEnd.lblDistance.text);
         Assert.True(Host.WaitFor(() => scrptEnd.scrptAchivementWindow.goWindow.activeInHierarchy, 5));
         Assert.False(string.IsNullOrEmpty(scrptEnd.scrptAchivementWindow.lblName.text));
-        Host.Press("Share");
+        // Shown again after the leaderboard, the screen still shows the pending achievements one by one.
+        Assert.True(Host.Press("HighScore"));
+        Host.Wait(1);
+        Assert.True(Host.Press("Back"));
+        Host.Wait(1);
+        foreach (string sId in new[] { "first_run", "distance_500", "coins_50" })
+            LANROREX_StaticFunctions.GetDataManager().AchievementUnlocked(sId);
+        Assert.True(Host.Press("Share"));
         Assert.Contains(StandIn.Log, l => l.StartsWith("Facebook: stream.publish posted: " + Language.Get("SHARE_SHARE_GAME_TEXT_SCORE_PART1")));
+        Assert.True(Host.WaitFor(() => scrptEnd.scrptAchivementWindow.lblName.text == "Long walk", 6));
         Assert.Empty(StandIn.Errors);
     }
 
@@ -234,6 +242,7 @@ public class LevelJobTests
         VungleAndroid.SetVideoAvailableForTests(false);
         try
         {
+            PlaceAhead("Nonos", 3);
             PlaceAhead("MalusWall1", 8);
             Assert.True(Host.WaitFor(() => Game.state == eGameState.EndGame, 5));
             Assert.Null(Find<GUI_End>());
@@ -245,8 +254,11 @@ public class LevelJobTests
         }
         Assert.DoesNotContain("Vungle: advert displayed", StandIn.Log);
         Assert.Equal("0", EncryptedPlayerPrefs.GetString("time_of_the_last_ad", "0"));
-        // The game manager still listens for the advert it asked for: it hears one now, not a later test.
+        // A later advert's view no longer reaches this game manager: the end menu adds the run's nonos once.
+        int iNonos = LANROREX_StaticFunctions.GetDataManager().GetNbNonos();
         VungleAndroid.displayAdvert();
+        Host.Frame();
+        Assert.True(iNonos > 0 && iNonos == LANROREX_StaticFunctions.GetDataManager().GetNbNonos());
     }
 
     [Fact]
@@ -353,5 +365,11 @@ public class LevelJobTests
         StandIn.SetScreen(800, 480);
         scrptMenu.ResolutionChanged();
         Assert.Same(scrptAtlas.atlasSD, scrptAtlas.atlasReference.replacement);
+        // A menu scene loaded again works on the kept root, not on its prefab.
+        Application.LoadLevel("MainMenu");
+        Host.Frame();
+        StandIn.SetScreen(1920, 1080);
+        Find<LANROREX_MainMenu>().ResolutionChanged();
+        Assert.Same(scrptAtlas.atlasHD, scrptAtlas.atlasReference.replacement);
     }
 }

@@ -32,7 +32,7 @@ public class RuleTests
         StandIn.SetPlatform(platform);
         LANROREX_InputManager scrptInput = null;
         StandIn.Build(() => scrptInput = Make<LANROREX_InputManager>("Input"));
-        List<eGesture> lGot = new List<eGesture>();
+        List<eGesture> lGot = new List<eGesture>(), lRead = new List<eGesture>();
         scrptInput.evtGesture += g => lGot.Add(g);
         StandIn.SetAxis("Horizontal", fX);
         StandIn.SetAxis("Vertical", fY);
@@ -41,8 +41,10 @@ public class RuleTests
             if (platform == RuntimePlatform.Android)
                 StandIn.SetTouches(new Touch(0, new Vector2(300, 300), new Vector2(fX, fY), TouchPhase.Moved));
             StandIn.Step(F);
+            lRead.Add(scrptInput.GetSlideGesture());
         }
         Assert.Equal(expected == eGesture.None ? new eGesture[0] : new[] { expected }, lGot.Where(g => g != eGesture.None));
+        Assert.Equal(lGot.Where(g => g != eGesture.None), lRead.Where(g => g != eGesture.None)); // readable on the frame it is made
     }
 
     [Fact]
@@ -66,13 +68,14 @@ public class RuleTests
             scrptStore.iNbMalusPerDifficulty = 4;
             scrptStore.iNbCombinationPerDifficulty = 3;
             scrptStore.fDifficulty = new[] { new DifficultyStore { element = new[] { 1f, 0f, 0f } },
-                new DifficultyStore { element = new[] { 0.5f, 0.5f, 0f } }, new DifficultyStore { element = new[] { 0.25f, 0.25f, 0.5f } } };
+                new DifficultyStore { element = new[] { 0.5f, 0.5f, 0f } }, new DifficultyStore { element = new[] { 0.25f, 0.25f, 0.5f } },
+                new DifficultyStore { element = new[] { 0.3f, 0.3f, 0.4f } } }; // 1.2, 1.2 and 1.6 malus: rounded at the running totals
         });
         StandIn.Step(F);
-        string[] tExpected = { "1111", "1122", "1233" };
-        for (int i = 0; i < 30; i++)
+        string[] tExpected = { "1111", "1122", "1233", "1233" };
+        for (int i = 0; i < 40; i++)
         {
-            int iDifficulty = i % 3;
+            int iDifficulty = i % 4;
             AI_Malus[] tGot = scrptStore.GetMalusListByDifficulty(iDifficulty);
             Assert.Equal(tExpected[iDifficulty], string.Concat(tGot.Select(m => m.iCellSize).OrderBy(s => s)));
             Assert.DoesNotContain(tMalus[6], tGot);
@@ -110,6 +113,8 @@ public class RuleTests
         Assert.True(scrptByName != lTaken[0] && scrptByName != scrptFresh);
         scrptPool.FreeObject(lTaken[1]);
         Assert.Same(lTaken[1], scrptPool.GetObject("Block"));
+        // By index too: the one-copy pool refills when empty.
+        Assert.NotSame(scrptPool.GetObject(0), scrptPool.GetObject(0));
     }
 
     static AdvertisingManager Adverts()
@@ -234,6 +239,7 @@ public class RuleTests
         Vector3 v = scrptFollower.transform.position;
         Assert.Equal(0f, v.x, 3);
         Assert.InRange(v.z, 9.5f, 10.5f);
+        Assert.Equal(scrptFollower.GetTotalDistance() * 2, v.z, 3); // at the metres run, not ahead of them
         Assert.NotNull(scrptFollower.SwitchSpline(eGesture.Left));
         StandIn.Run(3f);
         v = scrptFollower.transform.position;
@@ -257,11 +263,11 @@ public class RuleTests
     }
 
     [Theory]
-    [InlineData(-1, 6f, 4, 135f)]   // first run at 60 fps: climbs every level
-    [InlineData(-1, 0f, 1, 135f)]   // first run at 30 fps: keeps the lowest
-    [InlineData(-1, 2.6f, 2, 135f)] // 60 fps passes levels 1 and 2, then 30 fps fails 3: back one
-    [InlineData(2, 0f, 2, 1000f)]   // saved level: replayed at once, camera untouched
-    public void BenchmarkClimbsWhileFpsAbove52OrReplaysTheSavedLevel(int iSaved, float fFastSeconds, int iLevel, float fFar)
+    [InlineData(-1, 6f, 4, 160f, 160f)]   // first run at 60 fps: climbs every level
+    [InlineData(-1, 0f, 1, 130f, 130f)]   // first run at 30 fps: keeps the lowest
+    [InlineData(-1, 2.6f, 2, 140f, 140f)] // 60 fps passes levels 1 and 2, then 30 fps fails 3: back one
+    [InlineData(2, 0f, 2, 1000f, 140f)]   // saved level: replayed at once, camera untouched, fog as level 2
+    public void BenchmarkClimbsWhileFpsAbove52OrReplaysTheSavedLevel(int iSaved, float fFastSeconds, int iLevel, float fFar, float fDistance)
     {
         StandIn.Reset();
         if (iSaved >= 0)
@@ -274,6 +280,7 @@ public class RuleTests
             scrptBenchmark.fUpdateInterval = 0.5f;
             scrptBenchmark.fRestInterval = 0.25f;
             scrptBenchmark.tLayersCullDistancesLow = new float[32];
+            scrptBenchmark.bSetFogDistance = true;
             cam = Make<Camera>("Camera");
         });
         int iCalls = 0;
@@ -283,6 +290,7 @@ public class RuleTests
         Assert.Equal(1, iCalls);
         Assert.Equal(iLevel, PlayerPrefs.GetInt("iQuality", -1));
         Assert.Equal(fFar, cam.far);
+        Assert.Equal(fDistance - 5, RenderSettings.fogEndDistance);
     }
 
     static TWEAK_Sound Sounds()

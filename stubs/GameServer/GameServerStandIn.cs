@@ -1,15 +1,20 @@
-// Stand-in for the game's web-service server: in memory, plain HTTP on 127.0.0.1, reached as a proxy; not the real server.
+// Stand-in for the game's web-service server: in memory, on 127.0.0.1, reached as an HTTP proxy that serves the
+// game's HTTPS requests itself through their CONNECT tunnel, with a certificate from its own root; not the real server.
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
+using System.Net.Security;
 using System.Net.Sockets;
+using System.Security.Cryptography;
+using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using System.Threading.Tasks;
 using LitJson;
+using UnityEngine;
 
-/// <summary>Answers the web-service actions from in-memory accounts; every connection gets one answer, then closes.</summary>
+/// <summary>Answers the web-service actions from in-memory accounts; every tunnel gets one answer, then closes.</summary>
 public class GameServerStandIn
 {
     class Account
@@ -33,14 +38,21 @@ public class GameServerStandIn
 
     readonly List<Account> lAccounts = new List<Account>();
     readonly Dictionary<string, Account> dTokens = new Dictionary<string, Account>();
+    readonly Dictionary<string, X509Certificate2> dCertificates = new Dictionary<string, X509Certificate2>();
     TcpListener listener;
+    X509Certificate2 certRoot;
 
     public Uri ProxyUri { get; private set; }
 
     #region Host API
-    /// <summary>Listens on an ephemeral 127.0.0.1 port.</summary>
+    /// <summary>Makes its root certificate and listens on an ephemeral 127.0.0.1 port.</summary>
     public void Start()
     {
+        using RSA rsaRoot = RSA.Create(2048);
+        CertificateRequest request = new CertificateRequest("CN=Game server stand-in root", rsaRoot, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1);
+        request.CertificateExtensions.Add(new X509BasicConstraintsExtension(true, false, 0, true));
+        request.CertificateExtensions.Add(new X509KeyUsageExtension(X509KeyUsageFlags.KeyCertSign, true));
+        certRoot = request.CreateSelfSigned(DateTimeOffset.UtcNow.AddDays(-1), DateTimeOffset.UtcNow.AddYears(1));
         listener = new TcpListener(IPAddress.Loopback, 0);
         listener.Start();
         int iPort = ((IPEndPoint)listener.LocalEndpoint).Port;
@@ -48,9 +60,11 @@ public class GameServerStandIn
         Task.Run(Accept);
     }
 
+    /// <summary>Points the client at the stand-in: the HTTP proxy setting, and its root in the device's trust store.</summary>
     public void UseAsProxy()
     {
         HttpClient.DefaultProxy = new WebProxy(ProxyUri);
+        StandIn.SetTrustedRoot(certRoot);
     }
 
     public void Stop()
@@ -92,6 +106,7 @@ public class GameServerStandIn
         catch (Exception) { } // Stop() ends the loop
     }
 
+    /// <summary>Only a CONNECT tunnel is served: TLS as the host it names, then one request inside it.</summary>
     void Serve(TcpClient _client)
     {
         try
@@ -99,32 +114,73 @@ public class GameServerStandIn
             using (_client)
             using (NetworkStream stream = _client.GetStream())
             {
-                List<byte> lHead = new List<byte>();
-                while (!(lHead.Count >= 4 && lHead[^4] == '\r' && lHead[^3] == '\n' && lHead[^2] == '\r' && lHead[^1] == '\n'))
+                string[] tLines = ReadHead(stream);
+                if (tLines == null)
+                    return;
+                string[] tFirst = tLines[0].Split(' ');
+                if (tFirst[0] != "CONNECT")
                 {
-                    int iByte = stream.ReadByte();
-                    if (iByte < 0)
-                        return;
-                    lHead.Add((byte)iByte);
+                    stream.Write(Encoding.ASCII.GetBytes("HTTP/1.1 502 Bad Gateway\r\nContent-Length: 0\r\nConnection: close\r\n\r\n"));
+                    return;
                 }
-                string[] tLines = Encoding.ASCII.GetString(lHead.ToArray()).Split("\r\n");
-                string sLength = tLines.FirstOrDefault(l => l.StartsWith("Content-Length:", StringComparison.OrdinalIgnoreCase));
-                byte[] tBody = new byte[sLength == null ? 0 : int.Parse(sLength.Substring(15).Trim())];
-                stream.ReadExactly(tBody);
+                stream.Write(Encoding.ASCII.GetBytes("HTTP/1.1 200 Connection established\r\n\r\n"));
+                using (SslStream ssl = new SslStream(stream))
+                {
+                    ssl.AuthenticateAsServer(Certificate(tFirst[1].Split(':')[0]));
+                    tLines = ReadHead(ssl);
+                    if (tLines == null)
+                        return;
+                    string sLength = tLines.FirstOrDefault(l => l.StartsWith("Content-Length:", StringComparison.OrdinalIgnoreCase));
+                    byte[] tBody = new byte[sLength == null ? 0 : int.Parse(sLength.Substring(15).Trim())];
+                    ssl.ReadExactly(tBody);
 
-                string sPath = tLines[0].Split(' ')[1];
-                if (Uri.TryCreate(sPath, UriKind.Absolute, out Uri uri))
-                    sPath = uri.AbsolutePath;
-                string sAction = sPath.Split('?')[0].TrimEnd('/').Split('/').Last();
+                    string sPath = tLines[0].Split(' ')[1];
+                    string sAction = sPath.Split('?')[0].TrimEnd('/').Split('/').Last();
 
-                byte[] tAnswer = Encoding.UTF8.GetBytes(Answer(sAction, Encoding.UTF8.GetString(tBody)).ToJson());
-                byte[] tHead = Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Type: application/json; charset=utf-8\r\nContent-Length: "
-                    + tAnswer.Length + "\r\nConnection: close\r\n\r\n");
-                stream.Write(tHead);
-                stream.Write(tAnswer);
+                    byte[] tAnswer = Encoding.UTF8.GetBytes(Answer(sAction, Encoding.UTF8.GetString(tBody)).ToJson());
+                    byte[] tHead = Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Type: application/json; charset=utf-8\r\nContent-Length: "
+                        + tAnswer.Length + "\r\nConnection: close\r\n\r\n");
+                    ssl.Write(tHead);
+                    ssl.Write(tAnswer);
+                }
             }
         }
         catch (Exception) { } // client went away
+    }
+
+    /// <summary>The request line and headers, up to the empty line; null when the client closes first.</summary>
+    static string[] ReadHead(System.IO.Stream _stream)
+    {
+        List<byte> lHead = new List<byte>();
+        while (!(lHead.Count >= 4 && lHead[^4] == '\r' && lHead[^3] == '\n' && lHead[^2] == '\r' && lHead[^1] == '\n'))
+        {
+            int iByte = _stream.ReadByte();
+            if (iByte < 0)
+                return null;
+            lHead.Add((byte)iByte);
+        }
+        return Encoding.ASCII.GetString(lHead.ToArray()).Split("\r\n");
+    }
+
+    /// <summary>A certificate for that host name, signed by the stand-in's root, made once.</summary>
+    X509Certificate2 Certificate(string _sHost)
+    {
+        lock (dCertificates)
+        {
+            if (!dCertificates.TryGetValue(_sHost, out X509Certificate2 cert))
+            {
+                using RSA rsa = RSA.Create(2048);
+                CertificateRequest request = new CertificateRequest("CN=" + _sHost, rsa, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1);
+                SubjectAlternativeNameBuilder san = new SubjectAlternativeNameBuilder();
+                san.AddDnsName(_sHost);
+                request.CertificateExtensions.Add(san.Build());
+                request.CertificateExtensions.Add(new X509BasicConstraintsExtension(false, false, 0, false));
+                using X509Certificate2 certPublic = request.Create(certRoot, DateTimeOffset.UtcNow.AddDays(-1), DateTimeOffset.UtcNow.AddMonths(6), Guid.NewGuid().ToByteArray());
+                cert = certPublic.CopyWithPrivateKey(rsa);
+                dCertificates[_sHost] = cert;
+            }
+            return cert;
+        }
     }
     #endregion
 

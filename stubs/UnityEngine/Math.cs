@@ -14,6 +14,7 @@ public static class Mathf
     public static int Min(int a, int b) => a < b ? a : b;
     public static float Max(float a, float b) => a > b ? a : b;
     public static int FloorToInt(float f) => (int)Math.Floor(f);
+    public static int RoundToInt(float f) => (int)Math.Round(f);
     public static float Sign(float f) => f >= 0f ? 1f : -1f;
     public static float Sin(float f) => (float)Math.Sin(f);
 }

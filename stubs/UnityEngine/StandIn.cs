@@ -97,6 +97,8 @@ public static class StandIn
     public static void SetTouches(params Touch[] touches) => Input.nextTouches = (Touch[])(touches ?? new Touch[0]).Clone();
     public static void SetPlatform(RuntimePlatform platform) => Application.platform = platform;
     public static void SetScreen(int width, int height) { Screen.width = width; Screen.height = height; }
+    // The device's trust store: once set, WWW trusts certificates that chain to this root.
+    public static void SetTrustedRoot(System.Security.Cryptography.X509Certificates.X509Certificate2 root) => WWW.trustedRoot = root;
     public static void ApplicationPause(bool paused) { foreach (var b in LiveBehaviours()) Send(b, "OnApplicationPause", paused); }
 
     internal static void RaiseExternalCall(string f, object[] args) => evtExternalCall?.Invoke(f, args);

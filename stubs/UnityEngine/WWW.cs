@@ -1,9 +1,11 @@
-// Stand-in for UnityEngine.WWW: HTTP through HttpClient (so HttpClient.DefaultProxy reaches it); not Unity's code.
+// Stand-in for UnityEngine.WWW: HTTP(S) through HttpClient (so HttpClient.DefaultProxy reaches it), trusting the
+// root that StandIn.SetTrustedRoot sets as the device's store; not Unity's code.
 using System;
 using System.Collections.Generic;
 using System.Net;
 using System.Net.Http;
 using System.Net.Http.Headers;
+using System.Security.Cryptography.X509Certificates;
 using System.Threading;
 using System.Threading.Tasks;
 
@@ -13,6 +15,8 @@ namespace UnityEngine
     {
         static HttpClient client;
         static IWebProxy proxy;
+        static X509Certificate2 root;
+        internal static X509Certificate2 trustedRoot;
         readonly CancellationTokenSource cancel = new CancellationTokenSource();
         readonly Task<string> task;
 
@@ -26,11 +30,19 @@ namespace UnityEngine
                     request.Content.Headers.ContentType = MediaTypeHeaderValue.Parse(header.Value);
                 else
                     request.Headers.TryAddWithoutValidation(header.Key, header.Value);
-            // New client when the host changes HttpClient.DefaultProxy.
-            if (client == null || proxy != HttpClient.DefaultProxy)
+            // New client when the host changes HttpClient.DefaultProxy or the trusted root.
+            if (client == null || proxy != HttpClient.DefaultProxy || root != trustedRoot)
             {
                 proxy = HttpClient.DefaultProxy;
-                client = new HttpClient();
+                root = trustedRoot;
+                SocketsHttpHandler handler = new SocketsHttpHandler { Proxy = proxy };
+                if (root != null)
+                {
+                    X509ChainPolicy policy = new X509ChainPolicy { TrustMode = X509ChainTrustMode.CustomRootTrust, RevocationMode = X509RevocationMode.NoCheck };
+                    policy.CustomTrustStore.Add(root);
+                    handler.SslOptions.CertificateChainPolicy = policy;
+                }
+                client = new HttpClient(handler);
             }
             task = Send(client, request);
         }
