@@ -20,50 +20,50 @@ public class LANROREX_MalusStore : MonoBehaviour
 	{
 		tMalusList = new AdditionnalCollection.MalusStoreArray[iNbCombinationPerDifficulty * fDifficulty.Length];
 		
-		List<AI_Malus> lTypeABonus = GetMalusByWidthAndHeight(1,1,0,2);
-		List<AI_Malus> lTypeBBonus = GetMalusByWidthAndHeight(2,2,0,2);
-		List<AI_Malus> lTypeCBonus = GetMalusByWidthAndHeight(3,3,0,2);
+		List<AI_Malus> lTypeAMalus = GetMalusByWidthAndHeight(1,1,0,2);
+		List<AI_Malus> lTypeBMalus = GetMalusByWidthAndHeight(2,2,0,2);
+		List<AI_Malus> lTypeCMalus = GetMalusByWidthAndHeight(3,3,0,2);
 		
 		
-		int iALength = lTypeABonus.Count;
-		int iBLength = lTypeBBonus.Count;
-		int iCLength = lTypeCBonus.Count;
+		int iALength = lTypeAMalus.Count;
+		int iBLength = lTypeBMalus.Count;
+		int iCLength = lTypeCMalus.Count;
 		
-		int iNbBonusA=0;
-		int iNbBonusB =0;
-		int iNbBonusC =0;
+		int iNbMalusA=0;
+		int iNbMalusB =0;
+		int iNbMalusC =0;
 	
 	
 		int iNbDifficulty = fDifficulty.Length;
 		int iFlattenIndex = 0;
-		for(int iDifficutly=0; iDifficutly < iNbDifficulty ;iDifficutly++)
+		for(int iDifficulty=0; iDifficulty < iNbDifficulty ;iDifficulty++)
 		{
 			// Counts are rounded at the running totals of the fractions, so fractions that sum to
 			// one fill every slot of the malus array.
-			iNbBonusA = Mathf.RoundToInt(fDifficulty[iDifficutly].element[0] * iNbMalusPerDifficulty);
-			iNbBonusB = Mathf.RoundToInt((fDifficulty[iDifficutly].element[0] + fDifficulty[iDifficutly].element[1]) * iNbMalusPerDifficulty) - iNbBonusA;
-			iNbBonusC = Mathf.RoundToInt((fDifficulty[iDifficutly].element[0] + fDifficulty[iDifficutly].element[1] + fDifficulty[iDifficutly].element[2]) * iNbMalusPerDifficulty) - iNbBonusA - iNbBonusB;
+			iNbMalusA = Mathf.RoundToInt(fDifficulty[iDifficulty].element[0] * iNbMalusPerDifficulty);
+			iNbMalusB = Mathf.RoundToInt((fDifficulty[iDifficulty].element[0] + fDifficulty[iDifficulty].element[1]) * iNbMalusPerDifficulty) - iNbMalusA;
+			iNbMalusC = Mathf.RoundToInt((fDifficulty[iDifficulty].element[0] + fDifficulty[iDifficulty].element[1] + fDifficulty[iDifficulty].element[2]) * iNbMalusPerDifficulty) - iNbMalusA - iNbMalusB;
 		
 			for(int i=0; i<iNbCombinationPerDifficulty ; i++)
 			{
 				tMalusList[iFlattenIndex] = new AdditionnalCollection.MalusStoreArray();
-				tMalusList[iFlattenIndex].iDifficulty = iDifficutly;
+				tMalusList[iFlattenIndex].iDifficulty = iDifficulty;
 				tMalusList[iFlattenIndex].malus = new AI_Malus[iNbMalusPerDifficulty];
 				
 				int idx=0;
-				for(int j=0; j<iNbBonusA ; j++)
+				for(int j=0; j<iNbMalusA ; j++)
 				{
-					tMalusList[iFlattenIndex].malus[idx] = lTypeABonus[Random.Range(0,iALength)];
+					tMalusList[iFlattenIndex].malus[idx] = lTypeAMalus[Random.Range(0,iALength)];
 					idx++;
 				}
-				for(int j=0; j<iNbBonusB ; j++)
+				for(int j=0; j<iNbMalusB ; j++)
 				{
-					tMalusList[iFlattenIndex].malus[idx] = lTypeBBonus[Random.Range(0,iBLength)];
+					tMalusList[iFlattenIndex].malus[idx] = lTypeBMalus[Random.Range(0,iBLength)];
 					idx++;
 				}
-				for(int j=0; j<iNbBonusC ; j++)
+				for(int j=0; j<iNbMalusC ; j++)
 				{
-					tMalusList[iFlattenIndex].malus[idx] = lTypeCBonus[Random.Range(0,iCLength)];
+					tMalusList[iFlattenIndex].malus[idx] = lTypeCMalus[Random.Range(0,iCLength)];
 					idx++;
 				}
 				

@@ -11,7 +11,7 @@ public class LANROREX_Sound : MonoBehaviour
     public AudioClip[] acSounds;
     public Delegates.FunctionCallBackBenchmark fctDelegate;
 
-    private Dictionary<string, AudioClip> dAudioSources;
+    private Dictionary<string, AudioClip> dAudioClips;
     [HideInInspector]
     public float fGlobaleSoundVolume;
     [HideInInspector]
@@ -23,15 +23,15 @@ public class LANROREX_Sound : MonoBehaviour
 
     private void Awake()
     {
-        dAudioSources = new Dictionary<string, AudioClip>();
+        dAudioClips = new Dictionary<string, AudioClip>();
         alPausableSound = new List<AdditionnalCollection.Sound>();
         alDeletedPausableSound = new List<AdditionnalCollection.Sound>();
         alMutableMusic = new List<AdditionnalCollection.Sound>();
-        for (int i = acSounds.Length, c = 0; c < i; ++c)
+        for (int i = 0; i < acSounds.Length; i++)
         {
             // Clip names are the lookup keys; two clips with the same name make Add throw and
             // abort Awake.
-            dAudioSources.Add(acSounds[c].name, acSounds[c]);
+            dAudioClips.Add(acSounds[i].name, acSounds[i]);
         }
 
         // The saved setting is an int, normally 1 (on, the default) or 0 (off), so the global
@@ -92,22 +92,22 @@ public class LANROREX_Sound : MonoBehaviour
     /// <returns>Sound chosen</returns>
     public AudioClip GetSoundByName(string _sSoundName)
     {
-        if (dAudioSources.ContainsKey(_sSoundName))
+        if (dAudioClips.ContainsKey(_sSoundName))
         {
-            return dAudioSources[_sSoundName];
+            return dAudioClips[_sSoundName];
         }
         else
         {
             Debug.LogWarning("SOUND NOT REGISTERED : " + _sSoundName);
             // Falls back to the clip named "_default", so a missing name only logs a warning; if
             // no clip has that name, the indexer throws KeyNotFoundException.
-            return dAudioSources["_default"];
+            return dAudioClips["_default"];
         }
     }
 
     public bool Contains(string _sSoundName)
     {
-        return dAudioSources.ContainsKey(_sSoundName);
+        return dAudioClips.ContainsKey(_sSoundName);
     }
 
     /// <summary>
