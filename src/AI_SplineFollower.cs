@@ -24,8 +24,8 @@ public class AI_SplineFollower : MonoBehaviour {
 	float fCurPosition;
 	float fPrevPosition;
 	float fTotalDistance;
-	float fSin1;
-	float fUp;
+	float fDistanceThird;
+	float fDistanceTwoThirds;
 	Vector3 vUp = Vector3.up;
 
 	//Iterateur des courbes de beziers
@@ -88,10 +88,10 @@ public class AI_SplineFollower : MonoBehaviour {
 		if(_bNewGame)
 		{
 			fTotalDistance = 0;
-			// fSin1 and fUp always split fTotalDistance one third and two thirds, so their sum
-			// must equal it; Follow resets the distance when that pairing breaks.
-			fSin1 = fTotalDistance/3.0f;
-			fUp = 2.0f * (fTotalDistance/3.0f);
+			// fDistanceThird and fDistanceTwoThirds always split fTotalDistance one third and two
+			// thirds, so their sum must equal it; Follow resets the distance when that pairing breaks.
+			fDistanceThird = fTotalDistance/3.0f;
+			fDistanceTwoThirds = 2.0f * (fTotalDistance/3.0f);
 		}
 
 		gameObject.collider.enabled = true;
@@ -157,7 +157,7 @@ public class AI_SplineFollower : MonoBehaviour {
 			// Keeps the same fraction of travel on the new spline: 10 of 40 m becomes 15 on a 60 m
 			// spline. fPrevSplineLength is only set by Follow, so a switch needs at least one
 			// followed frame.
-			float tmpPosOnCurPos = (fCurPosition / fPrevSplineLength) * tmpScriptCurSpline.Spline.Length;;
+			float tmpPosOnCurPos = (fCurPosition / fPrevSplineLength) * tmpScriptCurSpline.Spline.Length;
 		
 			tmpSplineIterator.SetOffset(Ease.EaseByType(Ease.Easing.Linear, 0, tmpNewSplineLength, tmpPosOnCurPos / tmpNewSplineLength));
 		
@@ -289,13 +289,13 @@ public class AI_SplineFollower : MonoBehaviour {
 		
 			// Any outside change to fTotalDistance that breaks the one-third and two-thirds split
 			// by more than 1 resets the distance to zero.
-			if(Mathf.Abs(fTotalDistance - (fSin1 + fUp)) > 1)
+			if(Mathf.Abs(fTotalDistance - (fDistanceThird + fDistanceTwoThirds)) > 1)
 			{
 				fTotalDistance = 0.0f;
 			}
 			fTotalDistance += fCurPosition - fPrevPosition;
-			fSin1 = fTotalDistance/3.0f;
-			fUp = 2.0f * (fTotalDistance/3.0f);
+			fDistanceThird = fTotalDistance/3.0f;
+			fDistanceTwoThirds = 2.0f * (fTotalDistance/3.0f);
 
 			//Calcul du seuil
 			fPrevPosition = fCurPosition;

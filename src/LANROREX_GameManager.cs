@@ -47,15 +47,15 @@ public class LANROREX_GameManager : IgnoreTimeScale
 		private int															iNbNonos;
 		private int															iNbUsedBoost;
 	
-		private float														fSin1;
-		private float														fUp;
-		private float														fSin2;
-		private float														fUp1;
+		private float														fCoinsThird;
+		private float														fCoinsTwoThirds;
+		private float														fNonosThird;
+		private float														fNonosTwoThirds;
 	
 		private int															iCoinsBoostMultiplier;
 		private int															iNonosBoostMultiplier;
 	
-		private float														lLastBonusTimeTaken;
+		private float														fLastBonusTimeTaken;
 		private int															iCurBonusSoundIndice;
 		
 		private delegate void FState();
@@ -219,7 +219,7 @@ public class LANROREX_GameManager : IgnoreTimeScale
 				// Coins picked up less than 0.2 s apart step through the pitch sounds up to index
 				// 4, so sBonusSoundNames needs at least 5 entries. A slower pickup drops back to
 				// the first sound.
-				if( Time.time - lLastBonusTimeTaken < .2f )
+				if( Time.time - fLastBonusTimeTaken < .2f )
 				{
 					iCurBonusSoundIndice	= Mathf.Clamp( iCurBonusSoundIndice + 1, 0, 4 );
 					
@@ -229,12 +229,12 @@ public class LANROREX_GameManager : IgnoreTimeScale
 					iCurBonusSoundIndice	= 0;
 				}
 				
-				lLastBonusTimeTaken			= Time.time;
+				fLastBonusTimeTaken			= Time.time;
 				scrptSound.PlaySound( sBonusSoundNames[iCurBonusSoundIndice], 0.3f );
 
-				// fSin1 + fUp always equals iNbCoins after an update. If the counter differs from
-				// this shadow by more than 1, the count restarts at 0.
-				if( Mathf.Abs( iNbCoins - ( fSin1 + fUp ) ) > 1 )
+				// fCoinsThird + fCoinsTwoThirds always equals iNbCoins after an update. If the counter
+				// differs from this shadow by more than 1, the count restarts at 0.
+				if( Mathf.Abs( iNbCoins - ( fCoinsThird + fCoinsTwoThirds ) ) > 1 )
 				{
 					iNbCoins		= 0;	
 				}
@@ -242,24 +242,24 @@ public class LANROREX_GameManager : IgnoreTimeScale
 				// Each pickup adds between 0 and 2 coins, whatever the bonus value or multiplier.
 				iNbCoins				+= Mathf.Clamp( _scrptBonus.iBonusValue * iCoinsBoostMultiplier, 0, 2 );
 				
-				fSin1					= iNbCoins / 3.0f;
-				fUp						= 2.0f * ( iNbCoins / 3.0f );
+				fCoinsThird				= iNbCoins / 3.0f;
+				fCoinsTwoThirds			= 2.0f * ( iNbCoins / 3.0f );
 
 				scrptInGameMenu.SetCoinsAmount( iNbCoins );
 				break;
 			case AdditionnalCollection.eBonusType.Nonos:
 				scrptSound.PlaySound( "gamePlay_nonos", 0.3f );
 
-				// Same shadow check as for coins, using fSin2 + fUp1.
-				if( Mathf.Abs( iNbNonos - ( fSin2 + fUp1 ) ) > 1 )
+				// Same shadow check as for coins, using fNonosThird + fNonosTwoThirds.
+				if( Mathf.Abs( iNbNonos - ( fNonosThird + fNonosTwoThirds ) ) > 1 )
 				{
 					iNbNonos		= 0;	
 				}
 				
 				iNbNonos				+= Mathf.Clamp( _scrptBonus.iBonusValue * iNonosBoostMultiplier, 0, 2 );
 				
-				fSin2				= iNbNonos / 3.0f;
-				fUp1				= 2.0f * ( iNbNonos / 3.0f );
+				fNonosThird			= iNbNonos / 3.0f;
+				fNonosTwoThirds		= 2.0f * ( iNbNonos / 3.0f );
 				break;
 				
 				default:
@@ -295,8 +295,8 @@ public class LANROREX_GameManager : IgnoreTimeScale
 			iNbNonos				= 0;
 			iNbCoins				= 0;
 			
-			fSin1					= 0;
-			fUp						= 0;
+			fCoinsThird				= 0;
+			fCoinsTwoThirds			= 0;
 			
 			iTotalDistance 			= 0;
 			iScore					= 0;
@@ -332,7 +332,7 @@ public class LANROREX_GameManager : IgnoreTimeScale
 			
 			// Preloading time grows with the pool size. For example, 250 pooled objects and 0.5 s
 			// between groups give 25 * 0.5 + 2 = 14.5 s.
-			fPreLoadingTimer	= scrptVariableStore.scrptPoolManager.GetNbObjectToPool() / ( 10 ) * fPreLoadingTimeBetweenSwitchPooledGroup + 2;
+			fPreLoadingTimer	= scrptVariableStore.scrptPoolManager.GetNbObjectToPool() / 10 * fPreLoadingTimeBetweenSwitchPooledGroup + 2;
 			
 			// In the editor the wait is cut to 0.1 s whatever the pool size.
 			if( Application.platform == RuntimePlatform.OSXEditor || Application.platform == RuntimePlatform.WindowsEditor )
@@ -340,7 +340,7 @@ public class LANROREX_GameManager : IgnoreTimeScale
 				fPreLoadingTimer = 0.1f;	
 			}
 			
-			scrptVariableStore.scrptCamera.PreLoading( scrptVariableStore.scrptPoolManager.GetNbObjectToPool()  / ( 10 ), 60f, fPreLoadingTimeBetweenSwitchPooledGroup );
+			scrptVariableStore.scrptCamera.PreLoading( scrptVariableStore.scrptPoolManager.GetNbObjectToPool() / 10, 60f, fPreLoadingTimeBetweenSwitchPooledGroup );
 			
 			StateMethod = PreLoading;
 		}
