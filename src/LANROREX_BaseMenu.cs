@@ -49,15 +49,15 @@ public class LANROREX_BaseMenu : IgnoreTimeScale
 	}
 	
 	//Creation des atlas pour les polices, et sprites
-	protected void CreateAtlases(UIRoot scrptRoot)
+	protected void CreateAtlases(UIRoot _scrptRoot)
 	{
-		scrptAtlasSwitcher = scrptRoot.scrptAtlas.GetComponent<TWEAK_AtlasSwitcher>();
+		scrptAtlasSwitcher = _scrptRoot.scrptAtlas.GetComponent<TWEAK_AtlasSwitcher>();
 		scrptAtlasSwitcher.CreateAtlas();
 		
-		scrptFontSwitcher = scrptRoot.scrptFont.GetComponent<TWEAK_AtlasSwitcher>();
+		scrptFontSwitcher = _scrptRoot.scrptFont.GetComponent<TWEAK_AtlasSwitcher>();
 		scrptFontSwitcher.CreateAtlas();
 
-		scrptFont2Switcher = scrptRoot.scrptFont2.GetComponent<TWEAK_AtlasSwitcher>();
+		scrptFont2Switcher = _scrptRoot.scrptFont2.GetComponent<TWEAK_AtlasSwitcher>();
 		scrptFont2Switcher.CreateAtlas();
 	}
 

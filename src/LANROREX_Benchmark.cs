@@ -30,7 +30,7 @@ public class LANROREX_Benchmark : MonoBehaviour
 	FState StateMethod;
 	
 	//0 for medium 1 for high
-	enum iCullingDistanceMode
+	enum eCullingDistanceMode
 	{
 		Medium,
 		High
@@ -105,9 +105,9 @@ public class LANROREX_Benchmark : MonoBehaviour
 		StateMethod = new FState(EnterBenchmark);
 	}
 	
-	void IncreaseQuality(int iQuality, bool _bIncrease)
+	void IncreaseQuality(int _iQuality, bool _bIncrease)
 	{
-		switch(iQuality)
+		switch(_iQuality)
 		{
 			
 			case 4:
@@ -159,7 +159,7 @@ public class LANROREX_Benchmark : MonoBehaviour
 		if(!bIsPredefinedBench)
 		{
 			//Camera
-			camCamera.far = (float)_iDistance;
+			camCamera.far = _iDistance;
 
 			//Culling des prefabs
 			int iTmpDif = _iDistance - iCurLayerDistance;
@@ -176,8 +176,8 @@ public class LANROREX_Benchmark : MonoBehaviour
 		if(bSetFogDistance)
 		{
 			// Fog runs from 20 to 5 units short of the view distance, e.g. 115 to 130 at 135.
-			RenderSettings.fogStartDistance = (float)(_iDistance - 20);
-			RenderSettings.fogEndDistance = (float)(_iDistance - 5);
+			RenderSettings.fogStartDistance = _iDistance - 20;
+			RenderSettings.fogEndDistance = _iDistance - 5;
 		}
 	}
 

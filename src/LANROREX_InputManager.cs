@@ -198,11 +198,11 @@ public class LANROREX_InputManager : MonoBehaviour
 			{
 				// A finger that has just touched down has no movement yet and must not count as a
 				// swipe.
-				bool bNewFigerTouch = touch.phase == TouchPhase.Began;
+				bool bNewFingerTouch = touch.phase == TouchPhase.Began;
 
 				// Finger ids can be reused, so the stored position is reset on Began or when the
 				// id has never been seen.
-				if (bNewFigerTouch || !priorPositionByTouch.ContainsKey(touch.fingerId))
+				if (bNewFingerTouch || !priorPositionByTouch.ContainsKey(touch.fingerId))
 				{
 					priorPositionByTouch[touch.fingerId] = touch.position;
 				}
@@ -214,7 +214,7 @@ public class LANROREX_InputManager : MonoBehaviour
 				Vector2 vTouch = touch.deltaPosition;
 				// A move shorter than 5 pixels in one frame is treated as jitter. The first finger
 				// that qualifies wins, and the return skips any other finger this frame.
-				if (Mathf.Abs(touch.deltaPosition.magnitude) > 5f && !bNewFigerTouch)
+				if (Mathf.Abs(touch.deltaPosition.magnitude) > 5f && !bNewFingerTouch)
 				{
 					vTouch = ComputeMobileTouch(vTouch);
 					
@@ -285,12 +285,12 @@ public class LANROREX_InputManager : MonoBehaviour
     // PRIVATE --->
 	#region private member Functions
 
-	private void ComputeTouch(Vector2 vTouch)
+	private void ComputeTouch(Vector2 _vTouch)
 	{
 		// Maps a vector to one of eight gestures. The larger component decides the main axis, and
 		// a tie goes to horizontal.
-		float fTouchX = vTouch.x;
-		float fTouchY = vTouch.y;
+		float fTouchX = _vTouch.x;
+		float fTouchY = _vTouch.y;
 		
 		float fAbsTouchX = Mathf.Abs(fTouchX);
 		float fAbsTouchY = Mathf.Abs(fTouchY);
