@@ -27,7 +27,7 @@ public class GUI_Base : MonoBehaviour
     /// <summary>
     /// Offset de position pour les tweens
     /// </summary>
-    protected Vector3 vGUIOffSetFOrTween;
+    protected Vector3 vGUIOffSetForTween;
     /// <summary>
     /// Script de root de l'ui
     /// </summary>
@@ -136,11 +136,11 @@ public class GUI_Base : MonoBehaviour
         // The multiply by 1.0f forces float division; integer division would truncate the ratio to
         // 0.
         float fPropGUI = scrptRoot.activeHeight / (Screen.height * 1.0f);
-        vGUIOffSetFOrTween = new Vector3(Screen.width * fPropGUI,0,0);
+        vGUIOffSetForTween = new Vector3(Screen.width * fPropGUI,0,0);
 
         transform.parent = _camCamera.transform;
         transform.localScale = new Vector3(1,1,1);
-        transform.localPosition = vGUIOffSetFOrTween * (float)_iOffSet;
+        transform.localPosition = vGUIOffSetForTween * _iOffSet;
         curCam = _camCamera;
         SetCameraForUI(_camCamera);
         // Deactivation waits so the screen can finish its own initialisation while active first.
@@ -156,7 +156,7 @@ public class GUI_Base : MonoBehaviour
     public void RecomputeOffSet()
     {
         float fPropGUI = scrptRoot.activeHeight / (Screen.height * 1.0f);
-        vGUIOffSetFOrTween = new Vector3(Screen.width * fPropGUI,0,0);
+        vGUIOffSetForTween = new Vector3(Screen.width * fPropGUI,0,0);
     }
 
     protected virtual void GuiShown()
@@ -228,7 +228,7 @@ public class GUI_Base : MonoBehaviour
     public void OffSetGUIForTweenIn()
     {
         RecomputeOffSet();
-        transform.localPosition = vGUIOffSetFOrTween;
+        transform.localPosition = vGUIOffSetForTween;
     }
 
     /// <summary>
@@ -237,7 +237,7 @@ public class GUI_Base : MonoBehaviour
     public void OffSetGUIForTweenInLeft()
     {
         RecomputeOffSet();
-        transform.localPosition = -vGUIOffSetFOrTween;
+        transform.localPosition = -vGUIOffSetForTween;
     }
     /// <summary>
     /// Décale la GUI vers la droite
@@ -249,7 +249,7 @@ public class GUI_Base : MonoBehaviour
         // deactivating.
         DisableButtons();
         scrptPanel.widgetsAreStatic = true;
-        SetupTween(scrptTween, transform.localPosition, vGUIOffSetFOrTween, TweenHideFinished, 0.0f);
+        SetupTween(scrptTween, transform.localPosition, vGUIOffSetForTween, TweenHideFinished, 0.0f);
     }
     /// <summary>
     /// Décale la GUI vers la droite avec délai
@@ -259,7 +259,7 @@ public class GUI_Base : MonoBehaviour
         RecomputeOffSet();
         DisableButtons();
         scrptPanel.widgetsAreStatic = true;
-        SetupTween(scrptTween, transform.localPosition, vGUIOffSetFOrTween, TweenHideFinished, _fDelay);
+        SetupTween(scrptTween, transform.localPosition, vGUIOffSetForTween, TweenHideFinished, _fDelay);
     }	
 
 	public void HideGUITweenToLeft()	
@@ -267,7 +267,7 @@ public class GUI_Base : MonoBehaviour
         RecomputeOffSet();
         DisableButtons();
         scrptPanel.widgetsAreStatic = true;
-        SetupTween(scrptTween, transform.localPosition, -vGUIOffSetFOrTween, TweenHideFinished, 0.0f);		
+        SetupTween(scrptTween, transform.localPosition, -vGUIOffSetForTween, TweenHideFinished, 0.0f);		
 	}
 
 	public void HideGUITweenToLeft(float _fDelay)	
@@ -276,7 +276,7 @@ public class GUI_Base : MonoBehaviour
         DisableButtons();
         scrptPanel.widgetsAreStatic = true;
 
-        SetupTween(scrptTween, transform.localPosition, -vGUIOffSetFOrTween, TweenHideFinished, _fDelay);		
+        SetupTween(scrptTween, transform.localPosition, -vGUIOffSetForTween, TweenHideFinished, _fDelay);		
 	}
 
     IEnumerator DelayedHideGUITween(Vector3 _vDst)
@@ -292,7 +292,7 @@ public class GUI_Base : MonoBehaviour
     public virtual void ShowGUITween(GUI_Base _scrptPreviousGUI, int _iOffSet)
     {
         RecomputeOffSet();
-        transform.localPosition = vGUIOffSetFOrTween * _iOffSet;
+        transform.localPosition = vGUIOffSetForTween * _iOffSet;
 
         NGUITools.SetActive(gameObject, true);
 
@@ -311,7 +311,7 @@ public class GUI_Base : MonoBehaviour
     {
         RecomputeOffSet();
 
-        transform.localPosition = vGUIOffSetFOrTween * _iOffSet;
+        transform.localPosition = vGUIOffSetForTween * _iOffSet;
         NGUITools.SetActive(gameObject, true);
 
         GuiShown();

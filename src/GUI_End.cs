@@ -58,8 +58,8 @@ public class GUI_End : GUI_Base
         scrptDataManager = LANROREX_StaticFunctions.GetDataManager();
         scrptShare       = LANROREX_StaticFunctions.GetShareManager();
 
-        scrptAchivementWindow.evtTweenFinished -= OnAchiementShown;
-        scrptAchivementWindow.evtTweenFinished += OnAchiementShown;
+        scrptAchivementWindow.evtTweenFinished -= OnAchievementShown;
+        scrptAchivementWindow.evtTweenFinished += OnAchievementShown;
     }
 
     public void EndWait(bool _b)
@@ -159,12 +159,12 @@ public class GUI_End : GUI_Base
     /// </summary>
     void ShowAchievements(float _fDelay)
     {
-        string sAchivmentKey = scrptDataManager.GetPendingAchievement();
+        string sAchievementKey = scrptDataManager.GetPendingAchievement();
 
         // An empty key means nothing is pending, and the chain stops there.
-        if (sAchivmentKey != string.Empty)
+        if (sAchievementKey != string.Empty)
         {
-            AdditionnalCollection.Achievement _achievement = scrptDataManager.ConsumeAchievement(sAchivmentKey);
+            AdditionnalCollection.Achievement _achievement = scrptDataManager.ConsumeAchievement(sAchievementKey);
 
             scrptAchivementWindow.ShowAnimatedAchivement(_achievement, _fDelay);
 
@@ -175,7 +175,7 @@ public class GUI_End : GUI_Base
         }
     }
     
-    void OnAchiementShown()
+    void OnAchievementShown()
     {
         ShowAchievements(0.0f);
     }
@@ -212,7 +212,7 @@ public class GUI_End : GUI_Base
         lblTotalScore.text = _iScore.ToString("n0") + " " + Language.Get("RESULTS_PTS");
         lblDistance.text = _iDistance.ToString("n0") + " " + Language.Get("RESULTS_DISTANCEUNIT");
         // "n0" adds group separators, so 12345 shows as "12,345" in an English culture.
-        lblCoins.text = _iCoins.ToString("n0") + string.Empty;
+        lblCoins.text = _iCoins.ToString("n0");
 
         //stats
         iDistance = _iDistance;
@@ -221,9 +221,9 @@ public class GUI_End : GUI_Base
         lblNonosAmount.text = LANROREX_StaticFunctions.GetDataManager().GetNbNonos() + string.Empty;
 
         // Each button is parked at the shared off-screen x, keeping the y of its tween start.
-        trsfScore.localPosition = new Vector3(vGUIOffSetFOrTween.x, tweenBtnScore.from.y, 0.0f);
-        trsfDistance.localPosition = new Vector3(vGUIOffSetFOrTween.x, tweenBtnDistance.from.y, 0.0f);
-        trsfCoins.localPosition = new Vector3(vGUIOffSetFOrTween.x, tweenBtnCoins.from.y, 0.0f);
+        trsfScore.localPosition = new Vector3(vGUIOffSetForTween.x, tweenBtnScore.from.y, 0.0f);
+        trsfDistance.localPosition = new Vector3(vGUIOffSetForTween.x, tweenBtnDistance.from.y, 0.0f);
+        trsfCoins.localPosition = new Vector3(vGUIOffSetForTween.x, tweenBtnCoins.from.y, 0.0f);
 
         // The parked position becomes the tween start, so the slide-in begins off-screen whatever
         // from held before.
@@ -256,7 +256,7 @@ public class GUI_End : GUI_Base
     {
         // The handler is removed before the window's tween is stopped, so stopping it cannot start
         // the next popup.
-        scrptAchivementWindow.evtTweenFinished -= OnAchiementShown;
+        scrptAchivementWindow.evtTweenFinished -= OnAchievementShown;
         scrptAchivementWindow.StopTween();
 
         if (evtBtnRestartCliked != null) 

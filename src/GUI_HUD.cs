@@ -50,7 +50,7 @@ public class GUI_HUD : GUI_Base
     /// </summary>
     public void UpdateBillzIcone()
     {
-        bool bBoostBillz = LANROREX_StaticFunctions.GetDataManager().GetBoost(AdditionnalCollection.eBoostType.BillzX2) == null ? false : true;
+        bool bBoostBillz = LANROREX_StaticFunctions.GetDataManager().GetBoost(AdditionnalCollection.eBoostType.BillzX2) != null;
         if (bBoostBillz)
         {
             sprtBillz.spriteName = "boost_billz";
@@ -138,7 +138,7 @@ public class GUI_HUD : GUI_Base
         GameObject goBoostIcone;
         TWEAK_BoostIcone scrptBoostIcone;
 
-        float fOffest = 0;
+        float fOffset = 0;
 
         foreach (AI_Boost _boost in lBoostBought)
         {
@@ -152,9 +152,9 @@ public class GUI_HUD : GUI_Base
             
             // Icons sit right to left from the anchor, 80 units apart: x is -40, -120, -200 and so
             // on.
-            SetupButton(scrptBoostIcone, fOffest * -80f - 40f);
+            SetupButton(scrptBoostIcone, fOffset * -80f - 40f);
 
-            ++fOffest;
+            ++fOffset;
         }
     }
 

@@ -58,10 +58,10 @@ public class GUI_HighScore : GUI_Base
     {
         StopAllCoroutines();
         // The text for rank "1" differs from the one used for every other rank.
-        string sRank = (sCurRank == "1") ? Language.Get("SHARE_SHARE_GAME_TEXT_HIGHSCORE_PART2") : Language.Get("SHARE_SHARE_GAME_TEXT_HIGHSCORE_PART2b");
+        string sRankSuffix = (sCurRank == "1") ? Language.Get("SHARE_SHARE_GAME_TEXT_HIGHSCORE_PART2") : Language.Get("SHARE_SHARE_GAME_TEXT_HIGHSCORE_PART2b");
         LANROREX_StaticFunctions.GetShareManager().FacebookShare(Language.Get("SHARE_SHARE_GAME_TEXT_HIGHSCORE_PART1") + " "
                                                             + sCurRank
-                                                            + sRank + " "
+                                                            + sRankSuffix + " "
                                                             + Language.Get("SHARE_SHARE_GAME_TEXT_HIGHSCORE_PART3") + " "
                                                             + sCurValue +" "+ sCurType + "." + "\n"
                                                             + Language.Get("SHARE_SHARE_GAME_TEXT"));
@@ -251,12 +251,12 @@ public class GUI_HighScore : GUI_Base
     void CreateHighScore(AdditionnalCollection.HighScore _scrptHighScore)
     {
         GameObject goHighScoreWindow = GameObject.Instantiate(goHighScoreWindowPrefab) as GameObject;
-        GUI_HighScoreWindow scrptHighScoreWindows = goHighScoreWindow.GetComponent<GUI_HighScoreWindow>();
-        dHighScoreWindows.Add(_scrptHighScore.sId, scrptHighScoreWindows);
+        GUI_HighScoreWindow scrptHighScoreWindow = goHighScoreWindow.GetComponent<GUI_HighScoreWindow>();
+        dHighScoreWindows.Add(_scrptHighScore.sId, scrptHighScoreWindow);
 
         goHighScoreWindow.transform.parent = scrptGrid.transform;
         goHighScoreWindow.transform.localScale = Vector3.one;
-        scrptHighScoreWindows.Init(scrptDragablePanel, _scrptHighScore);
+        scrptHighScoreWindow.Init(scrptDragablePanel, _scrptHighScore);
     }
 
     void ClearScrollView()

@@ -64,12 +64,12 @@ public class GUI_Home : GUI_Base
 
     void OnReponseFromServerFacebook(LitJson.JsonData data)
     {
-        int i;
+        int iBillz;
         // The coin total is updated only when the reply succeeds and holds an integer; either way
         // the wait state ends.
-        if (data["status"].ToString() == "success" && int.TryParse(data["data"]["billz"].ToString(), out i))
+        if (data["status"].ToString() == "success" && int.TryParse(data["data"]["billz"].ToString(), out iBillz))
         {
-            LANROREX_StaticFunctions.GetDataManager().SetBillz(i);
+            LANROREX_StaticFunctions.GetDataManager().SetBillz(iBillz);
         }
 
         Wait(false);
