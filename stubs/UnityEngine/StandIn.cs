@@ -40,7 +40,7 @@ public static class StandIn
         building = 0; stepping = false; pendingLevel = null;
         PlayerPrefs.d.Clear();
         Input.keys.Clear(); Input.nextKeys.Clear(); Input.axes.Clear();
-        Input.now = Input.nextTouches = new Touch[0];
+        Input.currentTouches = Input.nextTouches = new Touch[0];
         Time.now = 0; Time.frameCount = 0; Time.timeScale = 1f;
         Time.deltaTime = Time.smoothDeltaTime = Time.unscaledDeltaTime = Time.realtimeSinceStartup = 0f;
         Application.platform = RuntimePlatform.Android; Application.loadedLevelName = "";
@@ -69,7 +69,7 @@ public static class StandIn
         Time.now += Time.deltaTime;
         Time.realtimeSinceStartup += dt;
         Input.keys.UnionWith(Input.nextKeys); Input.nextKeys.Clear();
-        Input.now = Input.nextTouches; Input.nextTouches = new Touch[0];
+        Input.currentTouches = Input.nextTouches; Input.nextTouches = new Touch[0];
         stepping = true;
         try
         {
@@ -88,7 +88,7 @@ public static class StandIn
             objects.RemoveAll(g => g.destroyed);
             if (pendingLevel != null) { string l = pendingLevel; pendingLevel = null; Load(l); }
         }
-        finally { stepping = false; Input.keys.Clear(); Input.now = new Touch[0]; }
+        finally { stepping = false; Input.keys.Clear(); Input.currentTouches = new Touch[0]; }
     }
 
     public static void Run(float seconds, float dt = 1f / 60f) { for (double t = 0; t < seconds - dt * 1e-3; t += dt) Step(dt); }

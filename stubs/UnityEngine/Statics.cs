@@ -37,11 +37,11 @@ public static class Input
 {
     internal static readonly HashSet<KeyCode> keys = new(), nextKeys = new();
     internal static readonly Dictionary<string, float> axes = new();
-    internal static Touch[] now = new Touch[0], nextTouches = new Touch[0];
+    internal static Touch[] currentTouches = new Touch[0], nextTouches = new Touch[0];
     public static bool GetKeyDown(KeyCode k) => keys.Contains(k);
     public static float GetAxis(string axis) => axes.TryGetValue(axis, out float v) ? v : 0f;
-    public static Touch[] touches => (Touch[])now.Clone();
-    public static int touchCount => now.Length;
+    public static Touch[] touches => (Touch[])currentTouches.Clone();
+    public static int touchCount => currentTouches.Length;
 }
 
 public static class PlayerPrefs
