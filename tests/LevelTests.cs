@@ -5,10 +5,10 @@ using AdditionnalCollection;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The in-game jobs, driven through the example host as a player would, in real time.</summary>
-public class LevelJobTests
+/// <summary>The level, driven through the example host as a player would, in real time.</summary>
+public class LevelTests
 {
-    static T Find<T>() where T : Component => MenuJobTests.Find<T>();
+    static T Find<T>() where T : Component => MenuTests.Find<T>();
     static bool Current<T>() where T : GUI_Base => LANROREX_StaticFunctions.scrptCurrentGui != null && LANROREX_StaticFunctions.scrptCurrentGui is T;
     static LANROREX_GameManager Game => Find<LANROREX_GameManager>();
     static AI_Player Player => Find<AI_Player>();
@@ -22,7 +22,7 @@ public class LevelJobTests
         Assert.True(Host.WaitFor(() => Current<GUI_Login>() || Current<GUI_Home>()));
         if (_bNewUser)
         {
-            Host.Type("inputLogin", MenuJobTests.NewUser());
+            Host.Type("inputLogin", MenuTests.NewUser());
             Host.Type("inputPassword", "bark1234");
             Host.Press("SignIn");
         }
@@ -182,7 +182,7 @@ public class LevelJobTests
     {
         Host.Start(RuntimePlatform.Android);
         Assert.True(Host.WaitFor(() => Current<GUI_Login>()));
-        Host.Type("inputLogin", MenuJobTests.NewUser());
+        Host.Type("inputLogin", MenuTests.NewUser());
         Host.Type("inputPassword", "bark1234");
         Host.Press("SignIn");
         Assert.True(Host.WaitFor(() => Current<GUI_Home>()));

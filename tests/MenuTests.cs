@@ -3,8 +3,8 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The menu jobs (issue #3), driven through the example host as a player would, in real time.</summary>
-public class MenuJobTests
+/// <summary>The menus, driven through the example host as a player would, in real time.</summary>
+public class MenuTests
 {
     internal static T Find<T>() where T : Component => UnityEngine.Object.FindObjectOfType(typeof(T)) as T;
     static string Label<T>(string _sName) where T : GUI_Base => Find<T>().GetComponentsInChildren<UILabel>().First(l => l.name == _sName).text;
@@ -50,7 +50,7 @@ public class MenuJobTests
     }
 
     [Fact]
-    public void Job01_StartShowsLoginOnAndroidAndHomeOnDesktop()
+    public void StartShowsLoginOnAndroidAndHomeOnDesktop()
     {
         Start();
         Assert.Null(Find<GUI_Home>());
@@ -62,7 +62,7 @@ public class MenuJobTests
     }
 
     [Fact]
-    public void Job02_SignIn()
+    public void SignInAfterAWrongPassword()
     {
         Start();
         Host.Type("inputLogin", "demo");
@@ -75,7 +75,7 @@ public class MenuJobTests
     }
 
     [Fact]
-    public void Job03_SignUp()
+    public void SignUp()
     {
         Start();
         Go<GUI_Inscription>("Register");
@@ -93,7 +93,7 @@ public class MenuJobTests
     }
 
     [Fact]
-    public void Job04_SkipSignInPlaysOfflineWithLocalData()
+    public void SkipSignInPlaysOfflineWithLocalData()
     {
         Start();
         PlayerPrefs.SetInt("iLocalNonos", 7);   // saved by an earlier offline session
@@ -107,7 +107,7 @@ public class MenuJobTests
     }
 
     [Fact]
-    public void Job05_Navigation()
+    public void Navigation()
     {
         Start();
         Go<GUI_Home>("Skip");
@@ -137,7 +137,7 @@ public class MenuJobTests
     }
 
     [Fact]
-    public void Job06_OptionsSoundAndMusic()
+    public void OptionsSoundAndMusic()
     {
         Start();
         Go<GUI_Home>("Skip");
@@ -161,7 +161,7 @@ public class MenuJobTests
     }
 
     [Fact]
-    public void Job07_AchievementsList()
+    public void AchievementsList()
     {
         Start();
         SignIn(NewUser(100, 600, 10));
@@ -173,7 +173,7 @@ public class MenuJobTests
     }
 
     [Fact]
-    public void Job08_LeaderboardsByScoreDistanceAndBillz()
+    public void LeaderboardsByScoreDistanceAndBillz()
     {
         Start();
         string sName = NewUser(5, 7, 3);
@@ -191,7 +191,7 @@ public class MenuJobTests
     }
 
     [Fact]
-    public void Job09_BillzShop()
+    public void BillzShop()
     {
         Start();
         SignIn("demo", "demo1234");
@@ -249,7 +249,7 @@ public class MenuJobTests
     }
 
     [Fact]
-    public void Job10_BoostShop()
+    public void BoostShop()
     {
         Start();
         SignIn(NewUser());
@@ -268,7 +268,7 @@ public class MenuJobTests
     }
 
     [Fact]
-    public void Job11_ShareFromHomeAndLeaderboardsWithReward()
+    public void ShareFromHomeAndLeaderboardsWithReward()
     {
         Start();
         SignIn(NewUser(12));
@@ -287,7 +287,7 @@ public class MenuJobTests
     }
 
     [Fact]
-    public void Job12_RateMePrompt()
+    public void RateMePrompt()
     {
         Host.Start(RuntimePlatform.Android);
         PlayerPrefs.SetInt("iRateMeLaunches", 2);   // this is the third launch
@@ -302,7 +302,7 @@ public class MenuJobTests
     }
 
     [Fact]
-    public void Job13_WebVersion()
+    public void WebVersion()
     {
         Host.Start(RuntimePlatform.WindowsWebPlayer);
         Assert.True(Host.WaitFor(On<GUI_Home>, 5), Host.Show());

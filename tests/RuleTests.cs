@@ -1,4 +1,4 @@
-// Rules of the first commit's classes that need no menu scene, each checked through the real classes.
+// Rules of the game's classes that need no menu scene, each checked through the real classes.
 using System.Collections.Generic;
 using System.Linq;
 using AdditionnalCollection;
